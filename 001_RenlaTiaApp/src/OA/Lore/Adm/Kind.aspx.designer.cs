@@ -1,0 +1,10 @@
+namespace RenlaTia.App.OA.Lore.Adm
+{
+    public partial class Kind
+    {
+        protected System.Web.UI.HtmlControls.HtmlForm form1;
+        protected System.Web.UI.WebControls.SqlDataSource SqlDataSource1;
+        protected System.Web.UI.WebControls.TreeView TreeView1;
+        protected System.Web.UI.WebControls.FormView FormView1;
+    }
+}

@@ -1,0 +1,9 @@
+namespace RenlaTia.App.OA.Mail
+{
+    public partial class Read
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.SqlDataSource SqlDataSource1;
+        protected global::System.Web.UI.WebControls.FormView FormView1;
+    }
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Web.Services;
+
+namespace RenlaTia.App.OA.Report
+{
+    public partial class View : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                ddlKind.DataBind();
+            }
+        }
+
+        [WebMethod]
+        public static Int32 save(string id, string subject, string kind, string body)
+        {
+            Dictionary<string, string> userData = (Dictionary<string, string>)HttpContext.Current.Session["userData"];
+            if (string.IsNullOrEmpty(id))
+            {
+                return Lib.INS("RenlaTia_File", "Subject,Team,Kind,Body,BodySize,Addresser,AddresserText,SendTime", "'"+SqlText(subject)+"','xls','"+SqlText(kind)+"','"+SqlText(body)+"',"+body.Length+",'"+userData["user"].ToString()+"','"+userData["name"].ToString()+"',getdate()");
+            }
+            else
+            {
+                return Lib.UPD("RenlaTia_File", "Subject = '"+SqlText(subject)+"',Kind = '"+SqlText(kind)+"',Body = '"+SqlText(body)+"',BodySize = "+body.Length+",Addresser = '"+userData["user"].ToString()+"',AddresserText = '"+userData["name"].ToString()+"',SendTime = getdate()", "Id = '" + SqlText(id) + "'");
+            }
+        }
+
+        [WebMethod]
+        public static string load(string id)
+        {
+            DataRow man = Lib.GetFields("RenlaTia_Report", "Subject,Comment,Memo", "Id = '"+SqlText(id)+"'");
+            Lib.UPD("RenlaTia_File", "Censor = 1", "Id = '" + SqlText(id) + "'");
+            string msg = string.IsNullOrEmpty(man["Comment"].ToString()) ? man["Memo"].ToString() : man["Comment"].ToString() + "," + man["Memo"].ToString();
+            return "{\"subject\":\"" + man["Subject"] + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"body\":\"[" + Web.Lib.FmtJson(msg) + "]\"}";
+        }
+
+        [WebMethod]
+        public static Int32 unlock(string id)
+        {
+            return Lib.UPD("RenlaTia_File", "Censor = 0", "Id = '" + SqlText(id) + "'");
+        }
+
+        /// <summary>
+        /// 获得指定数据
+        /// </summary>
+        /// <param name="id">记录编号</param>
+        /// <returns></returns>
+        [WebMethod]
+        public static string getData(string id)
+        {
+            //读取数据
+            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, comment, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "'");
+            if (man != null)
+            {
+                string msg = "";
+                if (man["addresser"].ToString() == HttpContext.Current.User.Identity.Name)
+                {
+                    msg = man["memo"].ToString();
+                }
+                else
+                {
+                    string s = "\\u005B\".{19}\",\"" + HttpContext.Current.User.Identity.Name + "\".*?]";
+                    MatchCollection matches = Regex.Matches(man["Memo"].ToString(), "(" + s + ")");
+                    foreach (Match match in matches)
+                    {
+                        if (msg.Length == 0)
+                        {
+                            msg = msg + match.Value;
+                        }
+                        else
+                        {
+                            msg = msg + "," + match.Value;
+                        }
+                    }
+                }
+                string body = string.IsNullOrEmpty(man["comment"].ToString()) ? msg : man["comment"].ToString() + (string.IsNullOrEmpty(msg) ? "" : ",") + msg;
+
+                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":[" + body + "],\"addresserText\":\"" + man["addresserText"].ToString() + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\"}";
+                return "{\"data\":" + data + ",\"error\":\"\"}";
+            }
+            return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
+        }
+
+        /// <summary>
+        /// 设置阅读
+        /// </summary>
+        /// <param name="id">记录编号</param>
+        /// <returns></returns>
+        [WebMethod]
+        public static string setData(string id)
+        {
+            Lib.MyView("RenlaTia_Report", int.Parse(id), HttpContext.Current.User.Identity.Name);
+            return "{\"data\":\"true\",\"error\":\"\"}";
+        }
+
+        private static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Web.Services;
+
+namespace RenlaTia.App.OA.Report
+{
+    public partial class Work : System.Web.UI.Page
+    {
+        #region WebMethod
+        /// <summary>
+        /// 对指定记录进行操作
+        /// </summary>
+        /// <param name="id">记录编号</param>
+        /// <returns></returns>
+        [WebMethod]
+        public static string getData(string id)
+        {
+            //读取数据
+            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, body, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "'");
+            if (man != null)
+            {
+                string msg = "";
+                if (man["addresser"].ToString() == HttpContext.Current.User.Identity.Name)
+                {
+                    msg = man["memo"].ToString();
+                }
+                else
+                {
+                    string s = "\\u005B\".{19}\",\"" + HttpContext.Current.User.Identity.Name + "\".*?]";
+                    MatchCollection matches = Regex.Matches(man["Memo"].ToString(), "(" + s + ")");
+                    foreach (Match match in matches)
+                    {
+                        if (msg.Length == 0)
+                        {
+                            msg = msg + match.Value;
+                        }
+                        else
+                        {
+                            msg = msg + "," + match.Value;
+                        }
+                    }
+                }
+                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(man["body"].ToString()) + "\",\"memo\":[" + msg + "],\"addresser\":\"" + man["addresser"].ToString() + "\",\"addresserText\":\"" + man["addresserText"].ToString() + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\",\"revertTime\":\"" + man["RevertTime"].ToString() + "\"}";
+                return "{\"data\":" + data + ",\"error\":\"\"}";
+            }
+            return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
+        }
+
+        /// <summary>
+        /// 添加或修改表单反馈
+        /// </summary>
+        /// <param name="id">表单编号</param>
+        /// <param name="memo">反馈内容</param>
+        /// <param name="memo0">原反馈内容</param>
+        /// <returns></returns>
+        [WebMethod]
+        public static string setData(string id, string memo, string memo0)
+        {
+            string msg = "";
+            string error = "";
+            Dictionary<string, string> userData = (Dictionary<string, string>)HttpContext.Current.Session["userData"];
+            string s = "\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + userData["user"].ToString() + "\",\"" + userData["name"].ToString() + "\",";
+            memo = memo.Insert(1, s).Replace("'", "''");
+            if (string.IsNullOrEmpty(memo0))//新增
+            {
+                if (Lib.SetField("RenlaTia_Report", "Memo = (CASE WHEN Memo IS NULL THEN '' ELSE Memo + ',' END) + '" + memo + "', RevertTime = getdate(), RevertAmount = ISNULL(RevertAmount,0) + 1, RuleWrite = (CASE WHEN ISNULL(RuleWrite,'') = '' THEN '" + userData["user"].ToString() + "' WHEN CHARINDEX('," + userData["user"].ToString() + ",',',' + RuleWrite + ',') = 0 THEN RuleWrite + '," + userData["user"].ToString() + "' ELSE RuleWrite END), RuleWriteText = (CASE WHEN ISNULL(RuleWriteText,'') = '' THEN '" + userData["name"].ToString() + "' WHEN CHARINDEX('," + userData["name"].ToString() + ",',',' + RuleWriteText + ',') = 0 THEN RuleWriteText + '," + userData["name"].ToString() + "' ELSE RuleWriteText END)", "Id = '" + SqlText(id) + "'"))
+                {
+                    msg = "数据保存成功！";
+                }
+                else
+                {
+                    error = "数据保存失败！";
+                }
+            }
+            else //重新编辑
+            {
+                if (Lib.SetField("RenlaTia_Report", "Memo = REPLACE(Memo,'" + memo0.Replace("'", "''") + "','" + memo + "'), RuleWrite = (CASE WHEN ISNULL(RuleWrite,'') = '' THEN '" + userData["user"].ToString() + "' WHEN CHARINDEX('," + userData["user"].ToString() + ",',',' + RuleWrite + ',') = 0 THEN RuleWrite + '," + userData["user"].ToString() + "' ELSE RuleWrite END), RuleWriteText = (CASE WHEN ISNULL(RuleWriteText,'') = '' THEN '" + userData["name"].ToString() + "' WHEN CHARINDEX('," + userData["name"].ToString() + ",',',' + RuleWriteText + ',') = 0 THEN RuleWriteText + '," + userData["name"].ToString() + "' ELSE RuleWriteText END)", "Id = '" + SqlText(id) + "'"))
+                {
+                    msg = "数据保存成功！";
+                }
+                else
+                {
+                    error = "数据保存失败！";
+                }
+            }
+
+            return "{\"data\":\"" + msg + "\",\"error\":\"" + error + "\"}";
+        }
+
+        /// <summary>
+        /// 查看表单的同时将其设为一阅读状态
+        /// </summary>
+        /// <param name="id">表单Id</param>
+        /// <returns></returns>
+        [WebMethod]
+        public static string setView(string id)
+        {
+            Lib.MyView("RenlaTia_Report", int.Parse(id), HttpContext.Current.User.Identity.Name);
+            return "{\"data\":\"true\",\"error\":\"\"}";
+        }
+        #endregion
+
+        private static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenlaTia.App.OA.Report
+{
+    public partial class Work
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
