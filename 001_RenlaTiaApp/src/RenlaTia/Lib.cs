@@ -1666,5 +1666,28 @@ namespace RenlaTia
             }
             return ResultValue;
         }
+
+        // 以下方法与 Web.Lib 相同，供 RenlaTia 命名空间内的页面调用
+        public static string MyRule(string FieldName, string UserName, int Option) { return Web.Lib.MyRule(FieldName, UserName, Option); }
+        public static bool InRule(string Rule, string UserName, int Option) { return Web.Lib.InRule(Rule, UserName, Option); }
+        public static void MyLog(string Kind, int Grade, string Message, string Memo, string IP, string UserName) { Web.Lib.MyLog(Kind, Grade, Message, Memo, IP, UserName); }
+        public static string ToJson(DataTable Table) { return Web.Lib.ToJson(Table); }
+        public static string FmtJson(string Value) { return Web.Lib.FmtJson(Value); }
+        public static string ToHexString(string Value) { return Web.Lib.ToHexString(Value); }
+
+        /// <summary>
+        /// 由文件类型（MIME）得到扩展名
+        /// </summary>
+        public static string ToExtName(string ContentType)
+        {
+            string Type = (ContentType ?? "").ToLower();
+            string Ext = Type.Substring(Type.IndexOf('/') + 1);
+            if (Type.Contains("jpeg") || Type.Contains("jpg")) return "jpg";
+            if (Type.Contains("msword")) return "doc";
+            if (Type.Contains("ms-excel")) return "xls";
+            if (Type.Contains("wordprocessingml")) return "docx";
+            if (Type.Contains("spreadsheetml")) return "xlsx";
+            return Ext.StartsWith("x-") ? Ext.Substring(2) : Ext;
+        }
     }
 }

@@ -21,6 +21,11 @@ namespace RenlaTia.App.OA.Affair.Adm
             ((ListBox)sender).SelectedValue = DataBinder.Eval(((FormView)((ListBox)sender).NamingContainer).DataItem, "Target").ToString();
         }
 
+        protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
+        {
+            lblTotal.Text = e.AffectedRows.ToString();
+        }
+
         protected void FormView0_ItemInserting(object sender, FormViewInsertEventArgs e)
         {
             if (e.Values["RuleModify"] == null) e.Values["RuleModify"] = "False";

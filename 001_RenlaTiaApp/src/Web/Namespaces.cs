@@ -1,0 +1,5 @@
+// Namespaces that files of the first commit import and that hold nothing of their own.
+namespace Common { }
+namespace RenlaTia.BLL { }
+namespace RenlaTia.Framework { }
+namespace RenlaTia.Function { }
