@@ -10,6 +10,8 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RenlaTia.Tests
 {
     /// <summary>The running site, started as the README does, and a browser-like client on it.</summary>
@@ -50,6 +52,14 @@ namespace RenlaTia.Tests
 
         /// <summary>Runs SQL on the PostgreSQL database behind the stand-in (test set-up and checks); returns rows as text.</summary>
         public static string Sql(string sql) => Run("psql", "-h", "127.0.0.1", "-p", "54320", "-U", "postgres", "-d", "renlatia", "-At", "-v", "ON_ERROR_STOP=1", "-c", sql).Trim();
+
+        /// <summary>Adds a signed-in account (password "pass123", role Oa) with its system_UserDetail row, once.</summary>
+        public static void AddUser(string user, string kind = "0001", string station = "00010001")
+        {
+            Run("python3", "-c", "import sqlite3,sys; c=sqlite3.connect(sys.argv[1]); c.execute(\"INSERT OR IGNORE INTO Users (pId, Username, ApplicationName, Email, Password, IsApproved, IsLockedOut, CreationDate, LastActivityDate, LastPasswordChangedDate, LastLockedOutDate, FailedPasswordAttemptCount, FailedPasswordAnswerAttemptCount) VALUES (?, ?, 'RenlaTia', '', 'pass123', 1, 0, '2026-01-01 00:00:00', '2026-01-01 00:00:00', '2026-01-01 00:00:00', '2026-01-01 00:00:00', 0, 0)\", (sys.argv[2], sys.argv[2])); c.execute(\"INSERT OR IGNORE INTO UsersInRoles VALUES (?, 'Oa', 'RenlaTia')\", (sys.argv[2],)); c.commit()",
+                Path.Combine(Root, "site/App_Data/membership.db"), user);
+            Sql("INSERT INTO system_userdetail (username, truename, kind, station, filesize, msgamount) SELECT '" + user + "', 'T" + user + "', '" + kind + "', '" + station + "', 10, 1 WHERE NOT EXISTS (SELECT 1 FROM system_userdetail WHERE username = '" + user + "')");
+        }
 
         public HttpResponseMessage Get(string path) => Http.GetAsync(path).Result;
 

@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text.Json;
+using System.Threading;
+using Xunit;
+
+namespace RenlaTia.Tests
+{
+    /// <summary>~/default.aspx, the shell ~/App/Default.aspx with its page methods, and the position tasks timer.</summary>
+    public class ShellTests
+    {
+        static string[] Codes(string json) =>
+            JsonDocument.Parse(json).RootElement.GetProperty("data").EnumerateArray().Select(a => a.GetProperty("Code").GetString()).ToArray();
+
+        [Fact]
+        public void StartPageComesFromSysApplication()
+        {
+            var site = new Site();
+            try
+            {
+                Site.Sql("UPDATE system_applications SET args = '~/App/OA/News/News.aspx' WHERE code = 'SysApplication'");
+                Assert.Equal("/App/OA/News/News.aspx", site.Get("/default.aspx").Headers.Location.OriginalString);
+                Site.Sql("UPDATE system_applications SET args = NULL WHERE code = 'SysApplication'");
+                Assert.Equal("/login.aspx", site.Get("/default.aspx").Headers.Location.OriginalString);
+            }
+            finally { Site.Sql("UPDATE system_applications SET args = '~/app/default.aspx' WHERE code = 'SysApplication'"); }
+        }
+
+        [Fact]
+        public void ShellKeepsTheUserDataAndAppData()
+        {
+            var site = new Site().SignIn();
+            string data = site.Method("/App/Default.aspx", "appData");
+            Assert.Contains("\"user\":\"admin\",\"name\":\"管理员\",\"kind\":\"0001\",\"dept\":\"总部\",\"size\":\"10\",\"mass\":\"1\"", data);
+            Assert.Contains("\"title\":\"RenlaTia OA[未注册试用版]\"", data);
+        }
+
+        [Fact]
+        public void MenusFollowInterestMobileAndRoles()
+        {
+            var admin = new Site().SignIn();
+            Site.Sql("UPDATE system_userdetail SET interest = NULL WHERE username = 'admin'");
+            var all = Codes(admin.Method("/App/Default.aspx", "getMenus", new { code = "", pwa = false }));
+            Assert.Contains("OaMail", all);
+            Assert.Contains("SysBackup", all);
+            Assert.DoesNotContain("Oa", all);
+            Assert.Equal(new[] { "OaAffair", "OaMail" }, Codes(admin.Method("/App/Default.aspx", "getMenus", new { code = "Oa", pwa = true })));
+            try
+            {
+                Site.Sql("UPDATE system_userdetail SET interest = 'OaMail,SysBackup,' WHERE username = 'admin'");
+                Assert.Equal(new[] { "OaMail", "SysBackup" }, Codes(admin.Method("/App/Default.aspx", "getMenus", new { code = "", pwa = false })));
+            }
+            finally { Site.Sql("UPDATE system_userdetail SET interest = NULL WHERE username = 'admin'"); }
+
+            Assert.Equal(new[] { "Oa", "Sys" }, Codes(admin.Method("/App/Default.aspx", "getMenu", new { code = "undefined", pwa = false })));
+            Assert.Equal(new[] { "Oa" }, Codes(admin.Method("/App/Default.aspx", "getMenu", new { code = "", pwa = true })));
+            Assert.Equal(new[] { "OaAffair", "OaMail" }, Codes(admin.Method("/App/Default.aspx", "getIndex")));
+
+            Site.AddUser("menutest");
+            var user = new Site().SignIn("menutest", "pass123");
+            Assert.Equal(new[] { "Oa" }, Codes(user.Method("/App/Default.aspx", "getMenu", new { code = "", pwa = false })));
+            Assert.DoesNotContain("SysBackup", Codes(user.Method("/App/Default.aspx", "getMenus", new { code = "", pwa = false })));
+        }
+
+        [Fact]
+        public void NotifyCountsTasksDueAndExitSignsOut()
+        {
+            Site.AddUser("notifytest");
+            var site = new Site().SignIn("notifytest", "pass123");
+            Assert.Equal("{messenger:0,remind:0}", site.Method("/App/Default.aspx", "getNotify"));
+            Site.Sql("INSERT INTO system_usertask (station, name, begindate, enddate, orderid, cycle, finishdate) VALUES ('notifytest', 'due', now(), now() + interval '1 day', '', '1', now())");
+            Assert.Equal("{messenger:0,remind:1}", site.Method("/App/Default.aspx", "getNotify"));
+
+            Assert.Equal("/login.aspx", site.Method("/App/Default.aspx", "Exit"));
+            Assert.Equal(HttpStatusCode.Found, site.Get("/App/Default.aspx").StatusCode);
+        }
+
+        [Fact]
+        public void DuePositionTasksAreHandedOutByTheTimer()
+        {
+            new Site();
+            string name = "task-" + Guid.NewGuid().ToString("N");
+            Site.Sql("INSERT INTO system_usertask (station, stationtext, name, cycle, begindate, enddate, orderid) VALUES ('0001', 'S', '" + name + "', '1', now() - interval '1 hour', now() + interval '9 day', 'o')");
+            for (int i = 0; i < 40 && Site.Sql("SELECT count(*) FROM renlatia_task WHERE name = '" + name + "'") == "0"; i++) Thread.Sleep(1000);
+            Assert.Equal("1", Site.Sql("SELECT count(*) FROM renlatia_task WHERE name = '" + name + "'"));
+            Assert.Equal("t", Site.Sql("SELECT finishdate IS NOT NULL FROM system_usertask WHERE name = '" + name + "'"));
+            Assert.NotEqual("0", Site.Sql("SELECT count(*) FROM system_log WHERE ip = 'Global.asax' AND message LIKE '%职位任务自动分发成功%'"));
+        }
+    }
+}
