@@ -69,6 +69,8 @@ static class Program
             {
                 new NpgsqlCommand($"CREATE DATABASE \"{db}\" ENCODING 'UTF8' TEMPLATE template0", c).ExecuteNonQuery();
                 created = true;
+                c.ChangeDatabase(db);
+                new NpgsqlCommand("CREATE EXTENSION IF NOT EXISTS citext", c).ExecuteNonQuery();
                 Console.WriteLine($"created database {db}");
             }
         }
@@ -76,7 +78,6 @@ static class Program
         {
             new NpgsqlCommand(Session.ProcTable, s.Pg).ExecuteNonQuery();
             if (!created) return true;
-            new NpgsqlCommand("CREATE EXTENSION IF NOT EXISTS citext", s.Pg).ExecuteNonQuery();
             foreach (var f in files)
             {
                 var batches = Regex.Split(File.ReadAllText(f), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase);

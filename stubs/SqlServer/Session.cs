@@ -114,7 +114,7 @@ sealed partial class Session : IDisposable
             for (int i = 0; i < n; i++)
             {
                 try { row[i] = r.GetValue(i); }
-                catch (InvalidCastException) { row[i] = r.GetFieldValue<string>(i); }
+                catch (Exception e) when (e is InvalidCastException or NotSupportedException) { row[i] = r.GetFieldValue<string>(i); }
             }
             rows.Add(row);
         }
