@@ -148,6 +148,40 @@ sealed partial class Session
         };
     }
 
-    // BACKUP / RESTORE / DBCC / ALTER DATABASE / sysfiles (Sys/Backup.aspx)
-    bool Maintenance(string head, TdsWriter w, byte tok) => false;
+    static readonly Regex Backup = new(@"\bBACKUP\s+(DATABASE|LOG)\s+\[?(?<db>[^\]\s]+)\]?\s+TO\s+DISK\s*=\s*N?'(?<file>[^']*)'", RO);
+    static readonly Regex Restore = new(@"\bRESTORE\s+(DATABASE|LOG)\s+\[?(?<db>[^\]\s]+)\]?\s+FROM\s+DISK\s*=\s*N?'(?<file>[^']*)'", RO);
+    static readonly Regex Shrink = new(@"\bDBCC\s+SHRINKDATABASE\b", RO);
+    static readonly Regex Recovery = new(@"^ALTER\s+DATABASE\s+\S+\s+SET\s+RECOVERY\s+\w+\s*;?\s*$", RO);
+    static readonly Regex SysFiles = new(@"(\bdbo\.)?""?\bsysfiles\b""?", RegexOptions.IgnoreCase);
+    const string SysFilesQuery = "(SELECT CAST(pg_database_size(current_database()) / 8192 AS int) AS size, 1 AS fileid, current_database()::text AS name) AS sysfiles";
+
+    // Sys/Backup.aspx: BACKUP -> pg_dump, RESTORE -> pg_restore --clean, DBCC SHRINKDATABASE -> VACUUM, SET RECOVERY -> nothing to do
+    bool Maintenance(string head, TdsWriter w, byte tok)
+    {
+        Match m;
+        if ((m = Backup.Match(head)).Success)
+            PgTool("pg_dump", "-Fc", "-f", m.Groups["file"].Value, cfg.PgDatabase(m.Groups["db"].Value));
+        else if ((m = Restore.Match(head)).Success)
+        {
+            PgTool("pg_restore", "--clean", "--if-exists", "--no-owner", "-d", cfg.PgDatabase(m.Groups["db"].Value), m.Groups["file"].Value);
+            Pg.ReloadTypes();
+        }
+        else if (Shrink.IsMatch(head)) Exec("VACUUM");
+        else if (!Recovery.IsMatch(head)) return false;
+        w.Done(tok, 0, 0, -1);
+        return true;
+    }
+
+    void PgTool(string tool, params string[] args)
+    {
+        var cs = new NpgsqlConnectionStringBuilder(cfg.Postgres);
+        var psi = new System.Diagnostics.ProcessStartInfo(Path.Combine(cfg.PgBin, tool)) { RedirectStandardError = true, RedirectStandardOutput = true };
+        foreach (var a in new[] { "-h", cs.Host, "-p", cs.Port.ToString(), "-U", cs.Username }.Concat(args)) psi.ArgumentList.Add(a);
+        if (cs.Password != null) psi.Environment["PGPASSWORD"] = cs.Password;
+        using var p = System.Diagnostics.Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        p.StandardOutput.ReadToEnd();
+        p.WaitForExit();
+        if (p.ExitCode != 0) throw new Exception($"{tool} failed: {err.Result.Trim()}");
+    }
 }

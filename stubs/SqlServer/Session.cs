@@ -48,6 +48,7 @@ sealed partial class Session : IDisposable
             if (Special(head, ps, w, inProc)) return w.LastError == null;
             if (head.Trim().TrimEnd(';').Length == 0) { w.Done(doneTok, 0, 0, -1); return true; }
             sql = Translator.Translate(tsql);
+            if (SysFiles.IsMatch(sql)) sql = SysFiles.Replace(sql, SysFilesQuery);
             if (cfg.Trace) Console.WriteLine($"T-SQL: {tsql}\n   PG: {sql}");
             if (string.IsNullOrWhiteSpace(sql)) { w.Done(doneTok, 0, 0, -1); return true; }
             using var cmd = new NpgsqlCommand(sql, Pg) { CommandTimeout = 0 };
