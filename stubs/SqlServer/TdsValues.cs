@@ -149,7 +149,7 @@ sealed class OutColumn
 
     public void WriteMeta(BinaryWriter w)
     {
-        w.Write(0); w.Write((ushort)1);
+        w.Write(0); w.Write((ushort)9); // flags: nullable, updatable unknown (as SQL Server sends; 0 would make DataTable.Load columns read-only)
         w.Write(Type);
         switch (Type)
         {
