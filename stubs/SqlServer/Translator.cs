@@ -498,7 +498,7 @@ namespace SqlServerStub
                 var it = items[k];
                 if (it.Count > 2 && (it[0].K == K.Word || it[0].K == K.Name) && it[1].IsOp("="))
                     items[k] = it.Skip(2).Concat(new[] { W("AS"), it[0] }).ToList();
-                else if (top && !xml && it.Count > 0 && !HasName(it))
+                else if (top && !xml && into == null && it.Count > 0 && !HasName(it))
                     items[k] = it.Concat(new[] { W("AS"), new N(K.Name, "\u0001?column?") }).ToList();
             }
             var r = new List<N>();
