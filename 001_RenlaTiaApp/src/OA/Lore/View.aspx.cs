@@ -37,7 +37,7 @@ namespace RenlaTia.App.OA.Lore
         }
         protected void FormView1_DataBound(object sender, EventArgs e)
         {
-            if (FormView1.DataKey.Values.Count > 0)
+            if (FormView1.DataItem != null)
             {
                 StringBuilder sb = new StringBuilder();
                 DataRowView drv = (DataRowView)FormView1.DataItem;
@@ -56,7 +56,7 @@ namespace RenlaTia.App.OA.Lore
                 {
                     ClientScript.RegisterClientScriptBlock(this.GetType(), "", "document.oncontextmenu = new Function(\"event.returnValue=false;\");document.onselectstart = new Function(\"event.returnValue=false;\"); ", true);
                 }
-                Lib.MyView("RenlaTia_Lore", int.Parse(FormView1.DataKey["Id"].ToString()), User.Identity.Name);
+                Lib.MyView("RenlaTia_Lore", int.Parse(drv["Id"].ToString()), User.Identity.Name);
             }
         }
         [WebMethod]

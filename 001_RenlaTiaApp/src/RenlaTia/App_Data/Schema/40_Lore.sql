@@ -6,7 +6,7 @@ CREATE TABLE RenlaTia_LoreKind (
     RuleModify nvarchar(max) NULL, RuleModifyText nvarchar(max) NULL, RuleManage nvarchar(max) NULL, RuleManageText nvarchar(max) NULL)
 GO
 CREATE TABLE RenlaTia_Lore (
-    Id int IDENTITY(1,1) PRIMARY KEY, Kind nvarchar(50) NULL, Subject nvarchar(250) NULL, Body ntext NULL,
+    Id int IDENTITY(1,1) PRIMARY KEY, Kind nvarchar(50) NULL, Subject nvarchar(250) NULL, Body nvarchar(max) NULL,
     Addresser nvarchar(50) NULL, AddresserText nvarchar(50) NULL, SendTime datetime NOT NULL DEFAULT (getdate()),
     Recipients nvarchar(max) NULL, Censor bit NOT NULL DEFAULT 1, Priority bit NOT NULL DEFAULT 0,
     RuleList nvarchar(max) NULL, RuleRead nvarchar(max) NULL, RuleReadText nvarchar(max) NULL,
