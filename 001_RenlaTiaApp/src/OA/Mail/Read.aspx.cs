@@ -23,7 +23,7 @@ namespace RenlaTia.App.OA.Mail
 
         protected void FormView1_DataBound(object sender, EventArgs e)
         {
-            if (FormView1.DataKey.Values.Count > 0)
+            if (FormView1.DataItem != null)
             {
                 StringBuilder buf = new StringBuilder();
                 DataRowView drv = (DataRowView)FormView1.DataItem;

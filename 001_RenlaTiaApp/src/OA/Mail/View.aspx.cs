@@ -68,7 +68,7 @@ namespace RenlaTia.App.OA.Mail
 
         protected void FormView1_DataBound(object sender, EventArgs e)
         {
-            if (FormView1.DataKey.Values.Count > 0)
+            if (FormView1.DataItem != null)
             {
                 StringBuilder buf = new StringBuilder();
                 DataRowView drv = (DataRowView)FormView1.DataItem;
@@ -84,7 +84,7 @@ namespace RenlaTia.App.OA.Mail
                     ClientScript.RegisterStartupScript(this.GetType(), "", "Files.innerHTML = '附件：';linkFile('Files','/App/OA/Mail/File.ashx',[" + buf + "]);", true);
                 }
                 // 标记为已读
-                Lib.MyView("RenlaTia_Mail", int.Parse(FormView1.DataKey["Id"].ToString()), User.Identity.Name);
+                Lib.MyView("RenlaTia_Mail", int.Parse(drv["Id"].ToString()), User.Identity.Name);
                 ClientScript.RegisterClientScriptBlock(this.GetType(), "", "parent.tabpanel.refresh(\"tab_Main\");parent.tabpanel.refresh(\"tab_OaMailReceive\");", true);
             }
         }
