@@ -1,0 +1,15 @@
+<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="AffairItem.ascx.cs" Inherits="RenlaTia.App.OA.Affair.AffairItem" %>
+<asp:Label ID="lblTitle" runat="server" OnInit="lblTitle_Init" />
+<asp:Label ID="lblTotal" runat="server" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:ConnRenlaTia %>"
+    SelectCommand="SELECT TOP 10 Id, Subject, AddresserText, SendTime FROM RenlaTia_Affair WHERE Censor = 1"
+    OnInit="SqlDataSource1_Init" OnSelected="SqlDataSource1_Selected">
+</asp:SqlDataSource>
+<asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="False" DataKeyNames="Id" DataSourceID="SqlDataSource1"
+    ShowHeader="False" OnRowDataBound="GridView1_RowDataBound">
+    <Columns>
+        <asp:HyperLinkField DataTextField="Subject" DataNavigateUrlFields="Id" DataNavigateUrlFormatString="~/App/OA/Affair/work.aspx?id={0}" />
+        <asp:BoundField DataField="AddresserText" />
+        <asp:BoundField DataField="SendTime" DataFormatString="{0:yyyy-MM-dd}" />
+    </Columns>
+</asp:GridView>
