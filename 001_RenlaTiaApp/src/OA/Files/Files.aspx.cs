@@ -9,7 +9,7 @@ namespace RenlaTia.App.OA.Files
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            Response.Redirect("List.aspx", true);
+            Response.Redirect("View.aspx", true);
         }
     }
 }

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="File.ashx.cs" Class="RenlaTia.App.OA.Files.File" %>
