@@ -160,17 +160,20 @@ sealed partial class Session
     {
         Match m;
         if ((m = Backup.Match(head)).Success)
-            PgTool("pg_dump", "-Fc", "-f", m.Groups["file"].Value, cfg.PgDatabase(m.Groups["db"].Value));
+            PgTool("pg_dump", "-Fc", "-f", m.Groups["file"].Value, Database(m));
         else if ((m = Restore.Match(head)).Success)
         {
-            PgTool("pg_restore", "--clean", "--if-exists", "--no-owner", "-d", cfg.PgDatabase(m.Groups["db"].Value), m.Groups["file"].Value);
-            Pg.ReloadTypes();
+            PgTool("pg_restore", "--clean", "--if-exists", "--no-owner", "-d", Database(m), m.Groups["file"].Value);
+            TypesChanged();
         }
         else if (Shrink.IsMatch(head)) Exec("VACUUM");
         else if (!Recovery.IsMatch(head)) return false;
         w.Done(tok, 0, 0, -1);
         return true;
     }
+
+    // a variable (the page's @DB = DB_NAME()) names the session's own database
+    string Database(Match m) => m.Groups["db"].Value.StartsWith("@") ? Pg.Database : cfg.PgDatabase(m.Groups["db"].Value);
 
     void PgTool(string tool, params string[] args)
     {

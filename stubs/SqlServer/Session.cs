@@ -11,13 +11,19 @@ sealed partial class Session : IDisposable
     public readonly NpgsqlConnection Pg;
     public readonly string Catalog;
     bool inTx;
+    // a RESTORE re-creates the database's types: every session reloads them before its next statement
+    static int typesVersion;
+    int myTypesVersion;
 
     public Session(Settings s, string catalog)
     {
         cfg = s; Catalog = catalog;
         Pg = new NpgsqlConnection(s.PgConnection(catalog));
         Pg.Open();
+        myTypesVersion = typesVersion;
     }
+
+    public static void TypesChanged() => Interlocked.Increment(ref typesVersion);
 
     public void Dispose() => Pg.Dispose();
 
@@ -43,6 +49,7 @@ sealed partial class Session : IDisposable
         string sql = null;
         try
         {
+            if (myTypesVersion != typesVersion) { Pg.ReloadTypes(); myTypesVersion = typesVersion; }
             tsql = SetOption.Replace(tsql, " ");
             string head = Comments.Replace(tsql, "");
             if (Special(head, ps, w, inProc)) return w.LastError == null;

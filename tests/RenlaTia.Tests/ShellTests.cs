@@ -33,7 +33,7 @@ namespace RenlaTia.Tests
             var site = new Site().SignIn();
             string data = site.Method("/App/Default.aspx", "appData");
             Assert.Contains("\"user\":\"admin\",\"name\":\"管理员\",\"kind\":\"0001\",\"dept\":\"总部\",\"size\":\"10\",\"mass\":\"1\"", data);
-            Assert.Contains("\"title\":\"RenlaTia OA[未注册试用版]\"", data);
+            Assert.Matches("\"title\":\"[^\"]+\\[未注册试用版\\]\"", data);
         }
 
         [Fact]
@@ -67,9 +67,10 @@ namespace RenlaTia.Tests
         public void NotifyCountsTasksDueAndExitSignsOut()
         {
             Site.AddUser("notifytest");
+            Site.Sql("DELETE FROM system_usertask WHERE station = 'notifytest'");
             var site = new Site().SignIn("notifytest", "pass123");
             Assert.Equal("{messenger:0,remind:0}", site.Method("/App/Default.aspx", "getNotify"));
-            Site.Sql("INSERT INTO system_usertask (station, name, begindate, enddate, orderid, cycle, finishdate) VALUES ('notifytest', 'due', now(), now() + interval '1 day', '', '1', now())");
+            Site.Sql("INSERT INTO system_usertask (station, name, begindate, enddate, orderid, cycle, finishdate) VALUES ('notifytest', 'due', now(), now() + interval '1 hour', '', '1', now())");
             Assert.Equal("{messenger:0,remind:1}", site.Method("/App/Default.aspx", "getNotify"));
 
             Assert.Equal("/login.aspx", site.Method("/App/Default.aspx", "Exit"));

@@ -74,8 +74,8 @@ namespace RenlaTia.Tests
         public HttpResponseMessage PostBack(string path, string page, IDictionary<string, string> fields)
         {
             var form = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\"[^>]*>"))
+                form[Regex.Match(m.Value, "name=\"([^\"]+)\"").Groups[1].Value] = WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value);
             foreach (var f in fields) form[f.Key] = f.Value;
             return Http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
         }

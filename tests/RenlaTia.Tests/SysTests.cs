@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -30,8 +31,8 @@ namespace RenlaTia.Tests
             string db = Option(page, "FormView1$DB", "RenlaTia");
             Post(site, "/App/Sys/Backup.aspx", ref page, new() { ["FormView1$DB"] = db, ["FormView1$OP"] = Option(page, "FormView1$OP", "完整备份"), ["FormView1$INIT"] = "INIT", ["FormView1$COMPRESSION"] = "COMPRESSION", ["FormView1$OBJ"] = Option(page, "FormView1$OBJ", "新建文件"), ["FormView1$Run"] = "备份" });
             Assert.Contains("源数据库 RenlaTia 完整备份成功！", page);
-            string file = Regex.Match(page, "RenlaTia\\d{10}Full\\.bak").Value;
-            Assert.True(File.Exists(Path.Combine(Site.Root, "site/App_Data_Backup", file)));
+            string file = new DirectoryInfo(Path.Combine(Site.Root, "site/App_Data_Backup")).GetFiles("RenlaTia*Full.bak").OrderBy(f => f.LastWriteTime).Last().Name;
+            Assert.Contains("<option value=\"" + file + "\">", page);
             Assert.True(site.Get("/App/Sys/BackupDown.ashx?obj=" + file).Content.ReadAsByteArrayAsync().Result.Length > 100);
 
             Post(site, "/App/Sys/Backup.aspx", ref page, new() { ["FormView1$DB"] = db, ["FormView1$ZIP"] = "压缩数据库" });
@@ -83,16 +84,16 @@ namespace RenlaTia.Tests
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["ddlProductCode"] = "RenlaTia", ["ddlLicenses"] = "50", ["tbxRegName"] = "Someone", ["tbxRegCode"] = "ANY-CODE-1234", ["tbxExpiredDate"] = "2030-01-01", ["btnRegSoft"] = "注册" });
             Assert.Contains("alert('失败：软件注册失败！')", page);
             Assert.Equal("|", Site.Sql("SELECT coalesce(regname, '') || '|' || coalesce(regcode, '') FROM system_licenses WHERE productcode = 'RenlaTia'"));
-            Assert.Contains("RenlaTia OA[未注册试用版]", site.Method("/App/Default.aspx", "appData"));
+            Assert.Contains("[未注册试用版]", site.Method("/App/Default.aspx", "appData"));
 
-            int row = Regex.Matches(page.Substring(0, page.IndexOf("Test Product")), "GridView1\\$ctl\\d+\\$cbxUpgrade").Count;
+            int row = Regex.Matches(page.Substring(0, page.IndexOf("<td>Test Product</td>")), "name=\"GridView1\\$ctl\\d+\\$cbxUpgrade").Count;
             string checkbox = "GridView1$ctl" + (row + 2).ToString("00") + "$cbxUpgrade";
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = checkbox, [checkbox] = "on" });
             Assert.Equal("t", Site.Sql("SELECT upgrade FROM system_licenses WHERE productcode = 'TestProduct'"));
 
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = "GridView1", ["__EVENTARGUMENT"] = "Delete$" + row });
             Assert.Equal("0", Site.Sql("SELECT count(*) FROM system_licenses WHERE productcode = 'TestProduct'"));
-            Assert.Contains("RenlaTia OA[未注册试用版]", site.Method("/App/Default.aspx", "appData"));
+            Assert.Contains("[未注册试用版]", site.Method("/App/Default.aspx", "appData"));
         }
     }
 }

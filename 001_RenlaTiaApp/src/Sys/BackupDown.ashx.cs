@@ -18,7 +18,7 @@ namespace RenlaTia.App.Sys
             }
             context.Response.ContentType = "application/octet-stream";
             context.Response.AddHeader("content-disposition", "attachment;filename=\"" + Web.Lib.ToHexString(Path.GetFileName(file)) + "\"");
-            context.Response.TransmitFile(file);
+            context.Response.WriteFile(file);
         }
 
         public bool IsReusable

@@ -335,7 +335,7 @@ namespace Web
         /// <returns>用户名|姓名</returns>
         public static string[] GetDirector(string UserName, string Kind, int Priority)
         {
-            DataTable Table = GetTable("SELECT Station FROM system_UserDetail WHERE UserName = @p0 AND Kind = @p1", UserName, Kind);
+            DataTable Table = GetTable("SELECT Station FROM system_UserDetail WHERE UserName = @p0 AND Kind = @p1", new object[] { UserName, Kind });
             return GetUser(Table.Rows.Count == 0 ? "" : Table.Rows[0][0].ToString(), Priority);
         }
 
