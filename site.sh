@@ -39,6 +39,7 @@ http {
       fastcgi_param PATH_INFO "";
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_index default.aspx;
+      fastcgi_read_timeout 600s;
       fastcgi_pass 127.0.0.1:9090;
     }
   }
