@@ -31,6 +31,9 @@ namespace RenlaTia.App.OA.Affair.Adm
             if (e.Values["RuleModify"] == null) e.Values["RuleModify"] = "False";
             if (e.Values["RuleModifyText"] == null) e.Values["RuleModifyText"] = "False";
             if (e.Values["Censor"] == null) e.Values["Censor"] = "False";
+            e.Values["Target"] = Request.Form[FormView0.FindControl("lbxTarget").UniqueID];
+            e.Values["Code"] = RenlaTia.Lib.NewCode("RenlaTia_AffairKind", ddlKind.SelectedValue);
+            e.Values["ParentId"] = Web.Lib.GetTable("SELECT Id FROM RenlaTia_AffairKind WHERE Code = @p0", ddlKind.SelectedValue).Rows[0][0];
         }
 
         protected void SqlDataSource0_ImageData(object sender, SqlDataSourceCommandEventArgs e)
@@ -88,6 +91,7 @@ namespace RenlaTia.App.OA.Affair.Adm
             if (e.NewValues["RuleModify"] == null) e.NewValues["RuleModify"] = "False";
             if (e.NewValues["RuleModifyText"] == null) e.NewValues["RuleModifyText"] = "False";
             if (e.NewValues["Censor"] == null) e.NewValues["Censor"] = "False";
+            e.NewValues["Target"] = Request.Form[FormView0.FindControl("lbxTarget").UniqueID];
         }
 
         protected void FormView0_ItemInserted(object sender, FormViewInsertedEventArgs e)
@@ -119,6 +123,7 @@ namespace RenlaTia.App.OA.Affair.Adm
 
         protected void lbtEdit_Command(object sender, CommandEventArgs e)
         {
+            SqlDataSource0.SelectParameters["Code"].DefaultValue = e.CommandArgument.ToString();
             FormView0.ChangeMode(FormViewMode.Edit);
             FormView0.Visible = true;
         }
