@@ -29,8 +29,15 @@ namespace RenlaTia.Tests
             return text;
         }
 
+        /// <summary>Posts the page back with the flow selected in ddlKind, as a browser does.</summary>
+        static string Post(Site site, string path, string page, string code, Dictionary<string, string> fields)
+        {
+            fields["ddlKind"] = code;
+            return Text(site.PostBack(path, page, fields));
+        }
+
         static string Open(Site site, string path, string code) =>
-            Text(site.PostBack(path, site.GetText(path), new Dictionary<string, string> { ["__EVENTTARGET"] = "ddlKind", ["ddlKind"] = code }));
+            Post(site, path, site.GetText(path), code, new Dictionary<string, string> { ["__EVENTTARGET"] = "ddlKind" });
 
         static Dictionary<string, string> Node(string name, string target) => new Dictionary<string, string>
         {
@@ -40,7 +47,7 @@ namespace RenlaTia.Tests
         };
 
         static string Edit(Site site, string path, string page, string code) =>
-            Text(site.PostBack(path, page, new Dictionary<string, string> { ["__EVENTTARGET"] = Regex.Match(page, code + "</td>[\\s\\S]*?__doPostBack\\(&#39;(GridView1\\$ctl\\d+\\$lbtEdit)").Groups[1].Value }));
+            Post(site, path, page, code.Substring(0, 4), new Dictionary<string, string> { ["__EVENTTARGET"] = Regex.Match(page, code + "</td>[\\s\\S]*?__doPostBack\\(&#39;(GridView1\\$ctl\\d+\\$lbtEdit)").Groups[1].Value });
 
         static HttpResponseMessage PostFile(Site site, string path, string page, Dictionary<string, string> fields, string type)
         {
@@ -48,6 +55,7 @@ namespace RenlaTia.Tests
             foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 if (!fields.ContainsKey(m.Groups[1].Value)) form.Add(new StringContent(WebUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
             foreach (var f in fields) form.Add(new StringContent(f.Value), f.Key);
+            form.Add(new StringContent(Regex.Match(page, "selected=\"selected\" value=\"(\\d+)\"").Groups[1].Value), "ddlKind");
             var file = new ByteArrayContent(new byte[] { 137, 80, 78, 71 });
             file.Headers.ContentType = new MediaTypeHeaderValue(type);
             form.Add(file, "FormView0$fupImage", "seal.png");
@@ -62,7 +70,7 @@ namespace RenlaTia.Tests
             string page = Open(site, path, code);
             Assert.Contains("id=\"lblTotal\">3<", page);
             Assert.Equal(2, Regex.Matches(page, ">" + name + "B</span>").Count);   // node B and node A's target
-            page = Text(site.PostBack(path, page, new Dictionary<string, string> { ["tbxKeyword"] = name + "B", ["btnSearch"] = "搜索" }));
+            page = Post(site, path, page, code, new Dictionary<string, string> { ["tbxKeyword"] = name + "B", ["btnSearch"] = "搜索" });
             Assert.Contains("id=\"lblTotal\">1<", page);
             Assert.DoesNotContain(name + "A<", page);
         }
@@ -81,8 +89,8 @@ namespace RenlaTia.Tests
         {
             string name = "fl" + Guid.NewGuid().ToString("N").Substring(0, 8), code = NewFlow(name);
             var site = new Site().SignIn();
-            string page = Text(site.PostBack(path, Open(site, path, code), new Dictionary<string, string> { ["__EVENTTARGET"] = button }));
-            Text(site.PostBack(path, page, Node(name + "C", code + "0001")));
+            string page = Post(site, path, Open(site, path, code), code, new Dictionary<string, string> { ["__EVENTTARGET"] = button });
+            Post(site, path, page, code, Node(name + "C", code + "0001"));
             Assert.Equal(code + "0003|t|" + code + "0001|,admin,|1|3|t|f|",
                 Site.Sql("SELECT code, parentid = (SELECT id FROM renlatia_affairkind WHERE code = '" + code + "'), target, rulewrite, priority, orderno, rulemodify, censor, imagetype FROM renlatia_affairkind WHERE name = '" + name + "C'"));
         }
@@ -92,7 +100,7 @@ namespace RenlaTia.Tests
         {
             string name = "fl" + Guid.NewGuid().ToString("N").Substring(0, 8), code = NewFlow(name);
             var site = new Site().SignIn();
-            Text(site.PostBack(Flow, Open(site, Flow, code), Node("", "0000")));
+            Post(site, Flow, Open(site, Flow, code), code, Node("", "0000"));
             Assert.Equal("3", Site.Sql("SELECT count(*) FROM renlatia_affairkind WHERE code LIKE '" + code + "%'"));
         }
 
@@ -106,11 +114,11 @@ namespace RenlaTia.Tests
             page = Text(PostFile(site, path, page, Node(name + "E", code + "0002"), "image/png"));
             string sql = "SELECT name, target, imagetype, length(image) FROM renlatia_affairkind WHERE code = '" + code + "0001'";
             Assert.Equal(name + "E|" + code + "0002|image/png|4", Site.Sql(sql));
-            page = Text(site.PostBack(path, Edit(site, path, page, code + "0001"), Node(name + "F", code + "0002")));
+            page = Post(site, path, Edit(site, path, page, code + "0001"), code, Node(name + "F", code + "0002"));
             Assert.Equal(name + "F|" + code + "0002|image/png|4", Site.Sql(sql));
             var clear = Node(name + "G", code + "0002");
             clear["FormView0$cbxImageEmpty"] = "on";
-            Text(site.PostBack(path, Edit(site, path, page, code + "0001"), clear));
+            Post(site, path, Edit(site, path, page, code + "0001"), code, clear);
             Assert.Equal(name + "G|" + code + "0002||", Site.Sql(sql));
         }
 
@@ -129,7 +137,7 @@ namespace RenlaTia.Tests
             string name = "fl" + Guid.NewGuid().ToString("N").Substring(0, 8), code = NewFlow(name);
             Site.Sql("INSERT INTO renlatia_affairkind (parentid, code, name) VALUES (1, '" + code + "00010001', 'sub')");
             var site = new Site().SignIn();
-            Text(site.PostBack(path, Edit(site, path, Open(site, path, code), code + "0001"), new Dictionary<string, string> { ["__EVENTTARGET"] = "FormView0$lbtDelete" }));
+            Post(site, path, Edit(site, path, Open(site, path, code), code + "0001"), code, new Dictionary<string, string> { ["__EVENTTARGET"] = "FormView0$lbtDelete" });
             Assert.Equal(code + "," + code + "0002", Site.Sql("SELECT string_agg(code, ',' ORDER BY code) FROM renlatia_affairkind WHERE code LIKE '" + code + "%'"));
         }
 
@@ -138,9 +146,9 @@ namespace RenlaTia.Tests
         {
             string name = "fl" + Guid.NewGuid().ToString("N").Substring(0, 8), code = NewFlow(name);
             var site = new Site().SignIn();
-            string page = Text(site.PostBack(path, Open(site, path, code), new Dictionary<string, string> { ["__EVENTTARGET"] = "lbtSetForm" }));
+            string page = Post(site, path, Open(site, path, code), code, new Dictionary<string, string> { ["__EVENTTARGET"] = "lbtSetForm" });
             Assert.Contains("fmvForm$tbxMemo", page);
-            Text(site.PostBack(path, page, new Dictionary<string, string> { ["fmvForm$tbxMemo"] = "<table>{}</table>", ["fmvForm$tbxRuleList"] = "7", ["fmvForm$tbxRuleListText"] = "P", ["fmvForm$btnSave"] = " 保 存 " }));
+            Post(site, path, page, code, new Dictionary<string, string> { ["fmvForm$tbxMemo"] = "<table>{}</table>", ["fmvForm$tbxRuleList"] = "7", ["fmvForm$tbxRuleListText"] = "P", ["fmvForm$btnSave"] = " 保 存 " });
             Assert.Equal("<table>{}</table>|7|P", Site.Sql("SELECT memo, rulelist, rulelisttext FROM renlatia_affairkind WHERE code = '" + code + "'"));
         }
     }

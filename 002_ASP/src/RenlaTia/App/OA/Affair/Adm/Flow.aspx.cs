@@ -118,6 +118,7 @@ namespace RenlaTia.App.OA.Affair.Adm
         protected void lbtNewNode_Command(object sender, CommandEventArgs e)
         {
             FormView0.ChangeMode(FormViewMode.Insert);
+            FormView0.DataBind();
             FormView0.Visible = true;
         }
 
