@@ -109,6 +109,43 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void ViewAReceivedMailItsAttachmentsAndItsPageMethods()
+        {
+            var site = new Site().SignIn();
+            string k = Unique(), id = WithFile(k);
+            string page = site.GetText(P + "View.aspx?id=" + id);
+            Assert.Contains(">" + k + "</span>", page);
+            Assert.Contains("linkFile('Files','/App/OA/Mail/File.ashx',[{\"id\":\"" + id + "\",\"fid\":0,\"fileName\":\"a.png\"", page);
+            Assert.Contains("OA/Mail/Post.aspx?recipients=bob&amp;recipientstext=Tbob&amp;subject=" + k, page);
+            Assert.Equal(",admin,", Site.Sql("SELECT ruleread FROM renlatia_mail WHERE id = " + id));
+
+            var data = Call(site, "View.aspx", "getData", new { id }).GetProperty("data");
+            Assert.Equal(k, data.GetProperty("title").GetString());
+            Assert.Equal("/app/oa/mail/file.ashx?id=" + id + "&fid=0", data.GetProperty("file")[0].GetProperty("fileUrl").GetString());
+            Site.Sql("UPDATE renlatia_mail SET ruleread = NULL WHERE id = " + id);
+            Call(site, "View.aspx", "setData", new { id });
+            Assert.Equal(",admin,|2", Site.Sql("SELECT ruleread || '|' || viewamount FROM renlatia_mail WHERE id = " + id));
+        }
+
+        [Fact]
+        public void ViewRejectsWithACommentFilesAwayForwardsAndDeletes()
+        {
+            var site = new Site().SignIn();
+            string k = Unique(), id = WithFile(k), page = site.GetText(P + "View.aspx?id=" + id);
+            page = Post(site, P + "View.aspx?id=" + id, page, new Dictionary<string, string> { ["FormView1$tbx_Comment"] = "no<", ["FormView1$SubmitButton"] = "快速回复" });
+            Assert.Equal("2|,admin,|true", Site.Sql("SELECT revertamount || '|' || rulewrite || '|' || (comment LIKE '%管理员：</font>&nbsp;no&lt;%') FROM renlatia_mail WHERE id = " + id));
+
+            string copy = Regex.Match(Post(site, P + "View.aspx?id=" + id, page, new Dictionary<string, string> { ["FormView1$TransmitMail.x"] = "1", ["FormView1$TransmitMail.y"] = "1" }), "OA/Mail/Post.aspx\\?mode=edit&id=(\\d+)").Groups[1].Value;
+            Assert.Equal("false|admin|a.png", Site.Sql("SELECT censor || '|' || addresser || '|' || file0name FROM renlatia_mail WHERE id = " + copy));
+            Assert.Contains("value=\"转发：" + k + "\"", site.GetText(P + "Post.aspx?mode=edit&id=" + copy));
+
+            Assert.Contains("当前邮件归档成功", Post(site, P + "View.aspx?id=" + id, page, new Dictionary<string, string> { ["FormView1$SaveMail.x"] = "1", ["FormView1$SaveMail.y"] = "1" }));
+            Assert.Equal("admin", Site.Sql("SELECT rulemanage FROM renlatia_mailsave WHERE id = " + id));
+            Assert.Contains("当前邮件删除成功", Post(site, P + "View.aspx?id=" + id, page, new Dictionary<string, string> { ["FormView1$DeleteMail.x"] = "1", ["FormView1$DeleteMail.y"] = "1" }));
+            Assert.Equal(",admin,", Site.Sql("SELECT rulelist FROM renlatia_mail WHERE id = " + id));
+        }
+
+        [Fact]
         public void DraftsListOpenForEditFileAwayAndDelete()
         {
             var site = new Site().SignIn();
