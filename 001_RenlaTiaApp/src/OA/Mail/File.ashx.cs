@@ -12,6 +12,8 @@ namespace RenlaTia.App.OA.Mail
     /// </summary>
     public class File : IHttpHandler
     {
+        protected virtual string TableName { get { return "RenlaTia_Mail"; } }
+
         public void ProcessRequest(HttpContext context)
         {
             //从URL的请求中获取要反回的前台名和后台名
@@ -28,7 +30,7 @@ namespace RenlaTia.App.OA.Mail
                 }
                 id = fileId;
                 keyName = fileIndex;
-                string tableName = "RenlaTia_Mail";
+                string tableName = TableName;
                 string strSql = "SELECT File" + keyName + ",File" + keyName + "Name,File" + keyName + "Type FROM " + tableName + " WHERE id = " + id + " AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = '" + context.User.Identity.Name + "')";
                 SqlConnection conn = new SqlConnection(Lib.ConnRenlaTia);
                 SqlCommand cmd = new SqlCommand(strSql, conn);

@@ -1,82 +1,10 @@
-using System;
-using System.Web;
-using System.Data;
-using System.Web.Security;
-using System.Web.SessionState;
-using System.Data.SqlClient;
-
 namespace RenlaTia.App.OA.Mail
 {
     /// <summary>
-    /// ReadFile 的摘要说明（归档邮件的附件）
+    /// 归档邮件（RenlaTia_MailSave）的附件：RenlaTia.Lib.SaveAs 把正文中的 File.ashx 链接改为 ReadFile.ashx
     /// </summary>
-    public class ReadFile : IHttpHandler
+    public class ReadFile : File
     {
-        public void ProcessRequest(HttpContext context)
-        {
-            //从URL的请求中获取要反回的前台名和后台名
-            object id = context.Request.QueryString["id"];
-            object keyName = context.Request.QueryString["fid"];
-            object down = context.Request.QueryString["down"];
-            if (id != null && keyName != null)
-            {
-                long fileId;
-                int fileIndex;
-                if (!long.TryParse(id.ToString(), out fileId) || !int.TryParse(keyName.ToString(), out fileIndex))
-                {
-                    return;
-                }
-                id = fileId;
-                keyName = fileIndex;
-                string tableName = "RenlaTia_MailSave";
-                string strSql = "SELECT File" + keyName + ",File" + keyName + "Name,File" + keyName + "Type FROM " + tableName + " WHERE id = " + id + " AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = '" + context.User.Identity.Name + "')";
-                SqlConnection conn = new SqlConnection(Lib.ConnRenlaTia);
-                SqlCommand cmd = new SqlCommand(strSql, conn);
-                try
-                {
-                    if (conn.State != System.Data.ConnectionState.Open)
-                    {
-                        conn.Open();
-                    }
-                    SqlDataReader dr = cmd.ExecuteReader();
-                    if (dr.Read())
-                    {
-                        string filename = dr["File" + keyName + "Name"].ToString();
-                        string contentType = dr["File" + keyName + "Type"].ToString();
-                        if (down == null && (contentType.StartsWith("image/") || contentType == "application/msword" || contentType == "application/vnd.ms-excel" || contentType == "application/vnd.ms-powerpoint" || contentType == "application/vnd.openxmlformats-officedocument.wordprocessingml.document" || contentType == "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" || contentType == "application/vnd.openxmlformats-officedocument.presentationml.presentation"))
-                        {
-                            context.Response.ContentType = contentType;
-                        }
-                        else
-                        {
-                            context.Response.ContentType = "APPLICATION/OCTET-STREAM";
-                        }
-                        context.Response.AddHeader("content-disposition", "attachment;filename=\"" + Web.Lib.ToHexString(filename) + "\"");
-                        context.Response.BinaryWrite((byte[])dr["File" + keyName]);
-                    }
-                    dr.Close();
-                    dr.Dispose();
-                }
-                catch (Exception ex)
-                {
-                    Web.Lib.MyLog("系统日志", 2, "App.OA.Mail.ReadFile：" + ex.Message.Replace("'", "''"), "", ex.Source.Replace("'", "''"), "System");
-                    context.Server.ClearError();
-                }
-                finally
-                {
-                    cmd.Dispose();
-                    conn.Close();
-                    conn.Dispose();
-                }
-            }
-        }
-
-        public bool IsReusable
-        {
-            get
-            {
-                return false;
-            }
-        }
+        protected override string TableName { get { return "RenlaTia_MailSave"; } }
     }
 }
