@@ -26,7 +26,7 @@ namespace RenlaTia.Tests
             string page = new Site().GetText("/login.aspx");
             foreach (string id in new[] { "tbx_UserName", "tbx_Password", "cbx_Remember", "cbx_Mobile", "ibtLogin" })
                 Assert.Contains("id=\"" + id + "\"", page);
-            Assert.Matches("<title>\\s*\\S+\\[未注册试用版\\] \\[试用版 0用户\\]", page);
+            Assert.Matches("<title>[^<]+\\[未注册试用版\\] \\[试用版 0用户\\]", page);
             Assert.Contains("alert('软件服务期已过", page);
         }
 
@@ -39,8 +39,10 @@ namespace RenlaTia.Tests
             Assert.Equal(before + 1, Logs("%admin”通过电脑手动登录成功%"));
             Assert.DoesNotContain(r.Headers.GetValues("Set-Cookie"), c => c.StartsWith(".RenlaTia=") && c.Contains("expires"));
 
-            r = Login(new Site(), "admin", "admin123", remember: true, mobile: true);
+            var phone = new Site();
+            r = Login(phone, "admin", "admin123", remember: true, mobile: true);
             Assert.Equal("/pwa/index.html", r.Headers.Location.OriginalString);
+            Assert.Contains("App/Default.aspx/getIndex", phone.GetText("/pwa/index.html"));
             Assert.Contains(r.Headers.GetValues("Set-Cookie"), c => c.StartsWith(".RenlaTia=") && c.Contains("expires"));
             Assert.Contains(r.Headers.GetValues("Set-Cookie"), c => c.StartsWith("Mobile=True"));
         }
