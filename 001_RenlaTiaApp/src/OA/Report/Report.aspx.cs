@@ -40,7 +40,7 @@ namespace RenlaTia.App.OA.Report
             }
             else
             {
-                sql += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + HttpContext.Current.User.Identity.Name + ",%') ORDER BY Id Desc";
+                sql += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + HttpContext.Current.User.Identity.Name + ",%') ORDER BY Id Desc";
             }
 
             string data = Web.Lib.ToJson(Lib.GetTable(sql));

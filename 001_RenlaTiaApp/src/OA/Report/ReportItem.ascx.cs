@@ -35,7 +35,7 @@ namespace RenlaTia.App.OA.Report
             }
             else
             {
-                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + this.Page.User.Identity.Name + ",%') ORDER BY Id Desc"; ;
+                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + this.Page.User.Identity.Name + ",%') ORDER BY Id Desc"; ;
             }
         }
 
