@@ -28,15 +28,18 @@ namespace RenlaTia.Tests
         static string NewAffair(string subject, string addresser = "admin", string team = "00010001", string comment = "") =>
             Site.Sql("WITH r AS (INSERT INTO renlatia_affair (kind, team, subject, body, memo, comment, recipients, addresser, addressertext, censor) VALUES ('0001', '" + team + "', '" + subject + "', 'body', '{}', '" + comment + "', 'admin', '" + addresser + "', 'X', true) RETURNING id) SELECT id FROM r");
 
-        static JsonElement Upload(Site site, string id, string name, byte[] data, string type = "image/png")
+        static JsonElement Upload(Site site, string id, string name, byte[] data, string type = "image/png", int copies = 1)
         {
             // As a browser sends it: the file name in raw UTF-8.
             var form = new MultipartFormDataContent { { new StringContent(id), "id" } };
             form.HeaderEncodingSelector = (_, _) => Encoding.UTF8;
-            var file = new ByteArrayContent(data);
-            file.Headers.ContentType = new MediaTypeHeaderValue(type);
-            file.Headers.TryAddWithoutValidation("Content-Disposition", "form-data; name=\"file\"; filename=\"" + name + "\"");
-            form.Add(file);
+            for (int i = 0; i < copies; i++)
+            {
+                var file = new ByteArrayContent(data);
+                file.Headers.ContentType = new MediaTypeHeaderValue(type);
+                file.Headers.TryAddWithoutValidation("Content-Disposition", "form-data; name=\"file" + i + "\"; filename=\"" + name + "\"");
+                form.Add(file);
+            }
             var r = site.Http.PostAsync(P + "Upload.ashx", form).Result;
             string text = r.Content.ReadAsStringAsync().Result;
             Assert.True(r.StatusCode == HttpStatusCode.OK, text);
@@ -134,6 +137,7 @@ namespace RenlaTia.Tests
             var big = Upload(site, "", "big.bin", new byte[10 * 1024 * 1024 + 1], "application/octet-stream");
             Assert.StartsWith("下列附件大小超出10M限制", big.GetProperty("error").GetString());
             Assert.Equal("", big.GetProperty("data").GetProperty("id").GetString());
+            Assert.Equal(2, Upload(site, "", "a.png", Png, copies: 2).GetProperty("data").GetProperty("file").GetArrayLength());
 
             string id = NewAffair(Unique());
             Site.Sql("UPDATE renlatia_affair SET file0name='f', file1name='f', file2name='f', file3name='f', file4name='f', file5name='f', file6name='f', file7name='f', file8name='f', file9name='f' WHERE id = " + id);

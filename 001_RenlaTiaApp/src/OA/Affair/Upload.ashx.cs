@@ -62,6 +62,7 @@ namespace RenlaTia.App.OA.Affair
                             //首次添加附件时
                             cmd.CommandText = "INSERT INTO RenlaTia_Affair (Addresser,AddresserText,File0,File0Name,File0Type,File0Size) VALUES('" + user["user"].ToString() + "','" + user["name"].ToString() + "',@File,@FileName,@FileType," + inputFile.ContentLength + "); SELECT SCOPE_IDENTITY()";
                             id = cmd.ExecuteScalar().ToString();
+                            if (sFile.Length > 0) sFile.Append(",");
                             sFile.AppendFormat("{{\"fileUrl\": \"/app/oa/affair/file.ashx?id={0}&fid={1}\",\"fileName\":\"{2}\",\"fileSize\":\"{3}\"}}", id, "0", fileName, Web.Lib.MaxUnit(inputFile.ContentLength));
                         }
                         else
@@ -79,6 +80,7 @@ namespace RenlaTia.App.OA.Affair
                                     cmd.CommandText = "UPDATE RenlaTia_Affair SET File" + j + " = @File,File" + j + "Name = @FileName,File" + j + "Type = @FileType,File" + j + "Size = '" + inputFile.ContentLength + "' WHERE id = " + Convert.ToInt32(id);
                                     cmd.ExecuteScalar();
                                     dr["File" + j + "Name"] = inputFile.FileName;
+                                    if (sFile.Length > 0) sFile.Append(",");
                                     sFile.AppendFormat("{{\"fileUrl\": \"/app/oa/affair/file.ashx?id={0}&fid={1}\",\"fileName\":\"{2}\",\"fileSize\":\"{3}\"}}", id, j.ToString(), fileName, Web.Lib.MaxUnit(inputFile.ContentLength));
                                     break;
                                 }
