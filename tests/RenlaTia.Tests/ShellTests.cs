@@ -67,11 +67,14 @@ namespace RenlaTia.Tests
         public void NotifyCountsTasksDueAndExitSignsOut()
         {
             Site.AddUser("notifytest");
-            Site.Sql("DELETE FROM system_usertask WHERE station = 'notifytest'");
+            Site.Sql("DELETE FROM system_usertask WHERE station = 'notifytest'; DELETE FROM renlatia_mail WHERE recipients = ',notifytest,'");
             var site = new Site().SignIn("notifytest", "pass123");
             Assert.Equal("{messenger:0,remind:0}", site.Method("/App/Default.aspx", "getNotify"));
             Site.Sql("INSERT INTO system_usertask (station, name, begindate, enddate, orderid, cycle, finishdate) VALUES ('notifytest', 'due', now(), now() + interval '1 hour', '', '1', now())");
             Assert.Equal("{messenger:0,remind:1}", site.Method("/App/Default.aspx", "getNotify"));
+            Site.Sql("INSERT INTO renlatia_mail (censor, subject, recipients) VALUES (true, 'unread', ',notifytest,'), (true, 'read', ',notifytest,'), (false, 'draft', ',notifytest,')");
+            Site.Sql("UPDATE renlatia_mail SET ruleread = ',notifytest,' WHERE subject = 'read' AND recipients = ',notifytest,'");
+            Assert.Equal("{messenger:1,remind:1}", site.Method("/App/Default.aspx", "getNotify"));
 
             Assert.Equal("/login.aspx", site.Method("/App/Default.aspx", "Exit"));
             Assert.Equal(HttpStatusCode.Found, site.Get("/App/Default.aspx").StatusCode);
