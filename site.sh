@@ -10,8 +10,7 @@ start() {
   flock "$run/build.lock" dotnet build "$top/RenlaTia.csproj" -nologo -v q -clp:ErrorsOnly >"$run/build.log" 2>&1 || { cat "$run/build.log"; exit 1; }
   mkdir -p "$site/App_Data_Backup"
   if [ ! -f "$site/App_Data/membership.db" ]; then
-    python3 -c "import sqlite3,sys; c=sqlite3.connect(sys.argv[1]); c.executescript(open(sys.argv[2]).read()); c.commit()" \
-      "$site/App_Data/membership.db" "$site/App_Data/Membership.sql"
+    sqlite3 "$site/App_Data/membership.db" <"$site/App_Data/Membership.sql"
   fi
   bash "$top/stubs/SqlServer/start.sh" "$site/App_Data/Schema"
   if ! { [ -f "$run/fastcgi.pid" ] && kill -0 "$(cat "$run/fastcgi.pid")" 2>/dev/null; }; then

@@ -56,8 +56,9 @@ namespace RenlaTia.Tests
         /// <summary>Adds a signed-in account (password "pass123", role Oa) with its system_UserDetail row, once.</summary>
         public static void AddUser(string user, string kind = "0001", string station = "00010001")
         {
-            Run("python3", "-c", "import sqlite3,sys; c=sqlite3.connect(sys.argv[1]); c.execute(\"INSERT OR IGNORE INTO Users (pId, Username, ApplicationName, Email, Password, IsApproved, IsLockedOut, CreationDate, LastActivityDate, LastPasswordChangedDate, LastLockedOutDate, FailedPasswordAttemptCount, FailedPasswordAnswerAttemptCount) VALUES (?, ?, 'RenlaTia', '', 'pass123', 1, 0, '2026-01-01 00:00:00', '2026-01-01 00:00:00', '2026-01-01 00:00:00', '2026-01-01 00:00:00', 0, 0)\", (sys.argv[2], sys.argv[2])); c.execute(\"INSERT OR IGNORE INTO UsersInRoles VALUES (?, 'Oa', 'RenlaTia')\", (sys.argv[2],)); c.commit()",
-                Path.Combine(Root, "site/App_Data/membership.db"), user);
+            Run("sqlite3", Path.Combine(Root, "site/App_Data/membership.db"),
+                "INSERT OR IGNORE INTO Users (pId, Username, ApplicationName, Email, Password, IsApproved, IsLockedOut, CreationDate, LastActivityDate, LastPasswordChangedDate, LastLockedOutDate, FailedPasswordAttemptCount, FailedPasswordAnswerAttemptCount) VALUES ('" + user + "', '" + user + "', 'RenlaTia', '', 'pass123', 1, 0, '2026-01-01 00:00:00', '2026-01-01 00:00:00', '2026-01-01 00:00:00', '2026-01-01 00:00:00', 0, 0);"
+                + "INSERT OR IGNORE INTO UsersInRoles VALUES ('" + user + "', 'Oa', 'RenlaTia');");
             Sql("INSERT INTO system_userdetail (username, truename, kind, station, filesize, msgamount) SELECT '" + user + "', 'T" + user + "', '" + kind + "', '" + station + "', 10, 1 WHERE NOT EXISTS (SELECT 1 FROM system_userdetail WHERE username = '" + user + "')");
         }
 
