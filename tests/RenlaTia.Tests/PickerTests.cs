@@ -27,6 +27,7 @@ namespace RenlaTia.Tests
             var site = new Site().SignIn();
             string page = site.GetText(User);
             Assert.Contains("总部", page);
+            Assert.Equal(HttpStatusCode.OK, site.Get(new Uri(new Uri(Site.Url + User), Regex.Match(page, "src=\"([^\"]+icon16Organization.png)\"").Groups[1].Value).AbsolutePath).StatusCode);
             string r = Text(site.PostBack(User, page, new Dictionary<string, string> { [Box(page, "admin")] = "on", ["btn_Ok"] = "确定" }));
             Assert.Contains("popup(new Array('f1','admin','管理员'))", r);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text.Json;
@@ -61,6 +62,29 @@ namespace RenlaTia.Tests
             var user = new Site().SignIn("menutest", "pass123");
             Assert.Equal(new[] { "Oa" }, Codes(user.Method("/App/Default.aspx", "getMenu", new { code = "", pwa = false })));
             Assert.DoesNotContain("SysBackup", Codes(user.Method("/App/Default.aspx", "getMenus", new { code = "", pwa = false })));
+        }
+
+        [Fact]
+        public void EveryMenuPageOpensFromTheRoots()
+        {
+            var admin = new Site().SignIn();
+            var pages = new Dictionary<string, string>();
+            foreach (string root in Codes(admin.Method("/App/Default.aspx", "getMenu", new { code = "", pwa = false })))
+                foreach (var a in JsonDocument.Parse(admin.Method("/App/Default.aspx", "getMenus", new { code = root, pwa = false })).RootElement.GetProperty("data").EnumerateArray())
+                    pages[a.GetProperty("Code").GetString()] = a.GetProperty("Url").GetString();
+            foreach (string page in new[] { "OA/Affair/Post.aspx", "OA/Affair/List.aspx", "OA/Affair/worked.aspx", "OA/Affair/find.aspx", "OA/Affair/Adm/Flow.aspx",
+                "OA/Affair/Admin/Kind.aspx", "OA/Mail/Post.aspx", "OA/Mail/Draft.aspx", "OA/Mail/Setting.aspx", "OA/Mail/Admin/Admin.aspx", "OA/Mail/Admin/Used.aspx",
+                "OA/Report/Adm/Post.aspx", "OA/Report/Worked.aspx", "OA/Report/Report.aspx", "OA/Report/Admin/Kind.aspx", "OA/Lore/Adm/Kind.aspx", "OA/Lore/Adm/List.aspx",
+                "OA/Lore/Admin/Kind.aspx", "OA/Archive/Template.aspx" })
+                Assert.Contains(page, pages.Values);
+            Assert.Equal("OA/Mail/Save.aspx", pages["OaMailSave"]);
+            Assert.Equal("OA/Mail/Receive.aspx", pages["OaMailReceive"]);
+            Assert.Equal("OA/Report/List.aspx", pages["OaReportList"]);
+            foreach (string url in pages.Values)
+            {
+                var r = admin.Get("/app/" + url);
+                Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.Found && !r.Headers.Location.OriginalString.Contains("login"), url + ": " + r.StatusCode);
+            }
         }
 
         [Fact]
