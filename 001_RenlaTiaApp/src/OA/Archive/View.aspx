@@ -3,6 +3,14 @@
 <html>
 <head runat="server">
     <title></title>
+    <script src="../../Scripts/WebLib.min.js" type="text/javascript"></script>
+    <script type="text/javascript">
+        function upload(input) {
+            postFiles("Upload.ashx", { kind: document.getElementById("hdfKind").value }, input.files, function (r) {
+                if (!showError(r)) document.getElementById("btnSearch").click();
+            });
+        }
+    </script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -11,7 +19,7 @@
             DeleteCommand="DELETE FROM RenlaTia_Archive WHERE Id = @original_Id"
             InsertCommand="INSERT INTO RenlaTia_Archive (Kind, Addresser, AddresserText, File0, File0Name, File0Type, File0Size, Censor) SELECT @Kind, Addresser, AddresserText, File0, File0Name, File0Type, File0Size, 0 FROM RenlaTia_Archive WHERE Id = @original_Id"
             OldValuesParameterFormatString="original_{0}" CancelSelectOnNullParameter="False"
-            OnInit="SqlDataSource1_Init" OnSelected="SqlDataSource1_Selected">
+            OnInit="SqlDataSource1_Init" OnSelected="SqlDataSource1_Selected" EnableViewState="False">
             <SelectParameters>
                 <asp:ControlParameter ControlID="hdfKind" Name="Kind" PropertyName="Value" ConvertEmptyStringToNull="False" />
                 <asp:ControlParameter ControlID="tbx_Keyword" Name="Keyword" PropertyName="Text" ConvertEmptyStringToNull="False" />
@@ -41,6 +49,7 @@
         </asp:DropDownList>
         <asp:Panel ID="Panel" runat="server">
             <asp:TextBox ID="tbxFile" runat="server" OnInit="tbxFile_Init"></asp:TextBox>
+            <input type="file" multiple="multiple" onchange="upload(this)" />
         </asp:Panel>
         <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="False" DataSourceID="SqlDataSource1" DataKeyNames="Id,File0Name"
             AllowPaging="True" PageSize="20" OnDataBound="GridView1_DataBound" OnRowDeleted="GridView1_RowDeleted">

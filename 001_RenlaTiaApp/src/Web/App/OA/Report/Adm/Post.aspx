@@ -21,7 +21,7 @@
     <form id="form1" runat="server">
         <asp:HiddenField ID="_Id" runat="server" />
         模板 <asp:DropDownList ID="ddlTemplate" runat="server" AppendDataBoundItems="True" DataTextField="Name" DataValueField="Code"
-            DataSource='<%#RenlaTia.Lib.GetTable("SELECT Code, Name FROM RenlaTia_ReportKind ORDER BY Code") %>' onchange="getTemplate(this.value);">
+            DataSource='<%#RenlaTia.Lib.GetTable("SELECT Code, Name FROM RenlaTia_ReportKind ORDER BY Code") %>' onchange="if (this.value) getTemplate(this.value);">
             <asp:ListItem Value="">请选择模板</asp:ListItem>
         </asp:DropDownList>
         <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:ConnRenlaTia %>"
