@@ -26,6 +26,7 @@ error_log $run/nginx.error.log;
 events { worker_connections 256; }
 http {
   access_log off;
+  charset utf-8;
   client_max_body_size 100m;
   client_body_temp_path $run/nginx-body;
   fastcgi_temp_path $run/nginx-fastcgi;

@@ -61,11 +61,15 @@ namespace RenlaTia.Tests
             Assert.Contains("alert('成功：当前模板增加成功！')", page);
             Assert.Equal("0001|a.png|png|image/png|3", Site.Sql("SELECT p.code || '|' || t.url || '|' || t.target || '|' || t.imagetype || '|' || length(t.image) FROM renlatia_template t JOIN renlatia_template p ON p.id = t.parentid WHERE t.name = '" + name + "'"));
 
-            // Selecting a template with an image sends the image as its download.
+            // Selecting a template with an image sends the image alone as its download.
             string node = Regex.Match(page, "sel\\|([0-9_]+)&#39;\\)\">" + name + "<").Groups[1].Value;
             r = site.PostBack(path, page, new Dictionary<string, string> { ["__EVENTTARGET"] = "TreeView1", ["__EVENTARGUMENT"] = "sel|" + node });
             Assert.Equal(name + ".png", r.Content.Headers.ContentDisposition.FileName);
-            page = r.Content.ReadAsStringAsync().Result;
+            Assert.Equal(new byte[] { 1, 2, 3 }, r.Content.ReadAsByteArrayAsync().Result);
+
+            // Without its image data it opens in the form instead.
+            Site.Sql("UPDATE renlatia_template SET image = NULL WHERE name = '" + name + "'");
+            page = Select(site, path, page, name);
 
             page = site.PostBack(path, page, new Dictionary<string, string> { ["__EVENTTARGET"] = "FormView1$EditButton" }).Content.ReadAsStringAsync().Result;
             page = site.PostBack(path, page, new Dictionary<string, string> { ["FormView1$NameTextBox"] = name + "b", ["FormView1$OrderNoTextBox"] = "2", ["FormView1$cbxImageEmpty"] = "on", ["FormView1$UpdateButton"] = "x" }).Content.ReadAsStringAsync().Result;
@@ -157,6 +161,14 @@ namespace RenlaTia.Tests
 
             Site.AddUser("archivebob");
             Assert.Equal("", new Site().SignIn("archivebob", "pass123").Get(Dir + "File.ashx?id=" + id).Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void DocumentWithAQuoteInItsSubjectLoads()
+        {
+            var site = new Site().SignIn();
+            string id = site.Method(Dir + "Post.aspx", "save", new { id = "", subject = "a\"b", kind = "Q", body = "" });
+            Assert.Equal("{\"subject\":\"a\\\"b\",\"body\":\"\",\"kind\":\"Q\"}", site.Method(Dir + "Post.aspx", "load", new { id }));
         }
     }
 }

@@ -31,6 +31,12 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void PagesDeclareUtf8()
+        {
+            Assert.Equal("utf-8", new Site().Get("/login.aspx").Content.Headers.ContentType.CharSet);
+        }
+
+        [Fact]
         public void RightPasswordSignsInToTheShellOrThePhoneMenu()
         {
             int before = Logs("%admin”通过电脑手动登录成功%");

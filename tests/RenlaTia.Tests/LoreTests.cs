@@ -226,8 +226,7 @@ namespace RenlaTia.Tests
         {
             var site = new Site().SignIn();
             string key = Name("I");
-            // DesktopNews is 0: only items whose send time is not yet past are listed.
-            Site.Sql("INSERT INTO renlatia_lore (kind, subject, recipients, ruleread, sendtime) VALUES ('0001', '" + key + "new', '0001', NULL, now() + interval '1 day'), ('0001', '" + key + "read', 'admin', ',admin,', now() + interval '1 day'), ('0001', '" + key + "old', 'admin', NULL, now() - interval '1 day'), ('0001', '" + key + "other', 'bob', NULL, now() + interval '1 day')");
+            Site.Sql("INSERT INTO renlatia_lore (kind, subject, recipients, ruleread, sendtime) VALUES ('0001', '" + key + "new', '0001', NULL, now() - interval '1 day'), ('0001', '" + key + "read', 'admin', ',admin,', now() - interval '1 day'), ('0001', '" + key + "old', 'admin', NULL, now() - interval '2 month'), ('0001', '" + key + "other', 'bob', NULL, now() - interval '1 day')");
             var r = site.Get("/App/OA/Lore/Lore.aspx");
             Assert.Equal(HttpStatusCode.Found, r.StatusCode);
             string page = site.GetText(r.Headers.Location.OriginalString);

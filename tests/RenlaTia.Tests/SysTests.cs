@@ -22,12 +22,17 @@ namespace RenlaTia.Tests
         static string Option(string page, string select, string textStart) =>
             WebUtility.HtmlDecode(Regex.Match(page, "name=\"" + Regex.Escape(select) + "\"[\\s\\S]*?<option[^>]*value=\"([^\"]*)\"[^>]*>" + Regex.Escape(textStart)).Groups[1].Value);
 
+        /// <summary>The texts of a list's options, comma-separated.</summary>
+        static string Options(string page, string select) =>
+            string.Join(",", Regex.Matches(Regex.Match(page, "name=\"" + Regex.Escape(select) + "\"[\\s\\S]*?</select>").Value, ">([^<]*)</option>").Select(m => m.Groups[1].Value));
+
         [Fact]
         public void BackupRestoreDownloadAndDeleteADatabase()
         {
             var site = new Site().SignIn();
             string page = site.GetText("/App/Sys/Backup.aspx");
             Assert.Matches("id=\"FormView1_lblSize\">\\d+M<", page);
+            Assert.Equal("RenlaTia,Web", Options(page, "FormView1$DB"));   // the SQL Server connection strings only
             string db = Option(page, "FormView1$DB", "RenlaTia");
             Post(site, "/App/Sys/Backup.aspx", ref page, new() { ["FormView1$DB"] = db, ["FormView1$OP"] = Option(page, "FormView1$OP", "完整备份"), ["FormView1$INIT"] = "INIT", ["FormView1$COMPRESSION"] = "COMPRESSION", ["FormView1$OBJ"] = Option(page, "FormView1$OBJ", "新建文件"), ["FormView1$Run"] = "备份" });
             Assert.Contains("源数据库 RenlaTia 完整备份成功！", page);
@@ -57,6 +62,7 @@ namespace RenlaTia.Tests
             string version = "v" + Guid.NewGuid().ToString("N").Substring(0, 8), table = "up_" + version;
             string page = site.GetText("/App/Sys/Upgrade.aspx");
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = "Menu1", ["__EVENTARGUMENT"] = "1" });
+            Assert.Equal("ConnRenlaTia,ConnWeb", Options(page, "ddlConnStr"));
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = "FormView1$NewButton" });
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = "FormView1$InsertButton", ["FormView1$VersionTextBox"] = version, ["FormView1$ReleaseDateTextBox"] = "2026-12-01", ["FormView1$UpdateDataBaseTextBox"] = "CREATE TABLE " + table + " (Id int)" });
             Assert.Contains("alert('成功：当前升级包增加成功！')", page);

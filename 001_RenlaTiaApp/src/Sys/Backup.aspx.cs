@@ -43,7 +43,8 @@ namespace RenlaTia.App.Sys
             for (int i = 0; i < ConfigurationManager.ConnectionStrings.Count; i++)
             {
                 ListItem item = new ListItem(ConfigurationManager.ConnectionStrings[i].Name.Replace("Conn", ""), ConfigurationManager.ConnectionStrings[i].ConnectionString);
-                ddl.Items.Add(item);
+                if (ConfigurationManager.ConnectionStrings[i].ProviderName == "System.Data.SqlClient")
+                    ddl.Items.Add(item);
             }
         }
 

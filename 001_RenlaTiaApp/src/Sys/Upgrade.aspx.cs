@@ -26,7 +26,8 @@ namespace RenlaTia.App.Sys
                 for (int i = 0; i < ConfigurationManager.ConnectionStrings.Count; i++)
                 {
                     ListItem item = new ListItem(ConfigurationManager.ConnectionStrings[i].Name, ConfigurationManager.ConnectionStrings[i].ConnectionString);
-                    ddlConnStr.Items.Add(item);
+                    if (ConfigurationManager.ConnectionStrings[i].ProviderName == "System.Data.SqlClient")
+                        ddlConnStr.Items.Add(item);
                 }
                 db_Path.Text = Server.MapPath("../../App_Data");
             }

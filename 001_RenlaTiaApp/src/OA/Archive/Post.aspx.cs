@@ -47,7 +47,7 @@ namespace RenlaTia.App.OA.Archive
             {
                 Lib.UPD("RenlaTia_Archive", "Censor = 1", "Id = '" + SqlText(id) + "'");
             }
-            return "{\"subject\":\"" + row["Subject"] + "\",\"body\":\"" + Web.Lib.FmtJson(row["Body"].ToString()) + "\",\"kind\":\"" + row["Kind"] + "\"}";
+            return "{\"subject\":\"" + Web.Lib.FmtJson(row["Subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(row["Body"].ToString()) + "\",\"kind\":\"" + row["Kind"] + "\"}";
         }
 
         [System.Web.Services.WebMethod]

@@ -194,6 +194,7 @@ namespace RenlaTia.App.OA.Archive
                 Response.ContentType = "APPLICATION/OCTET-STREAM";
                 Response.AddHeader("content-disposition", "attachment;filename=" + HttpUtility.UrlEncode(dr["Name"].ToString() + "." + (String.IsNullOrEmpty(dr["Target"].ToString()) ? Lib.ToExtName(dr["ImageType"].ToString()) : dr["Target"].ToString())));
                 Response.BinaryWrite((Byte[])dr["Image"]);//二进制流 
+                Response.End();
             }
         }
     }
