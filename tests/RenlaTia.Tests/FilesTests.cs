@@ -111,5 +111,22 @@ namespace RenlaTia.Tests
             byte[] small = site.Get("/App/OA/News/Img.ashx?id=" + first + "&fid=0&width=4").Content.ReadAsByteArrayAsync().Result;
             Assert.Equal(new byte[] { 0, 0, 0, 4, 0, 0, 0, 2 }, small[16..24]);   // PNG width and height
         }
+
+        [Fact]
+        public void NewsItemListsWhatGetListLists()
+        {
+            var site = new Site().SignIn();
+            string closed = "K" + Guid.NewGuid().ToString("N").Substring(0, 7), s = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Site.Sql("INSERT INTO renlatia_newskind (code, name, ruleread) VALUES ('" + closed + "', 'K', 'bob')");
+            NewNews("0001", s + "1");
+            NewNews(closed, s + "2");
+            NewNews("0001", s + "3", ",admin,");
+            Site.Sql("UPDATE renlatia_news SET rulelist = ',admin,' WHERE id = " + NewNews("0001", s + "4"));
+            Site.Sql("UPDATE renlatia_news SET sendtime = now() - interval '3 months' WHERE id = " + NewNews("0001", s + "5"));   // DesktopNews: 2 months
+
+            string item = site.GetText("/App/OA/News/NewsItem.aspx");
+            Assert.Contains(">" + s + "1<", item);
+            Assert.DoesNotMatch(s + "[2-5]", item);
+        }
     }
 }

@@ -84,7 +84,7 @@ namespace RenlaTia.Tests
             Assert.DoesNotContain("value=\"" + other + "\"", page);
         }
 
-        [Theory, InlineData(Flow, "lbtNewNode"), InlineData(Kind, "lbtNew")]
+        [Theory, InlineData(Flow, "lbtNewNode")]
         public void AddsNodeWithNewCodeWritersAndTarget(string path, string button)
         {
             string name = "fl" + Guid.NewGuid().ToString("N").Substring(0, 8), code = NewFlow(name);
@@ -93,6 +93,27 @@ namespace RenlaTia.Tests
             Post(site, path, page, code, Node(name + "C", code + "0001"));
             Assert.Equal(code + "0003|t|" + code + "0001|,admin,|1|3|t|f|",
                 Site.Sql("SELECT code, parentid = (SELECT id FROM renlatia_affairkind WHERE code = '" + code + "'), target, rulewrite, priority, orderno, rulemodify, censor, imagetype FROM renlatia_affairkind WHERE name = '" + name + "C'"));
+        }
+
+        [Fact]
+        public void KindAddsAFlowWithItsManagersThatTheListThenOffers()
+        {
+            string name = "fl" + Guid.NewGuid().ToString("N").Substring(0, 8), code = NewFlow(name);
+            var site = new Site().SignIn();
+            string next = Site.Sql("SELECT lpad((max(code::int) + 1)::text, 4, '0') FROM renlatia_affairkind WHERE length(code) = 4");
+            string page = Post(site, Kind, Open(site, Kind, code), code, new Dictionary<string, string> { ["__EVENTTARGET"] = "lbtNew" });
+            page = Post(site, Kind, page, code, Node(name + "N", "0000"));
+            Assert.Equal(next + "|0|admin", Site.Sql("SELECT code, parentid, rulemanage FROM renlatia_affairkind WHERE name = '" + name + "N'"));
+            Assert.Contains("value=\"" + next + "\">" + name + "N<", page);
+        }
+
+        [Fact]
+        public void UserManagingNoFlowIsOfferedNoNewNodeNorForm()
+        {
+            Site.AddUser("flownone");
+            string page = new Site().SignIn("flownone", "pass123").GetText(Flow);
+            Assert.DoesNotContain("lbtNewNode", page);
+            Assert.DoesNotContain("lbtSetForm", page);
         }
 
         [Fact]

@@ -70,6 +70,23 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void ASecondMailWrittenOnThePageIsANewMailAndOnlyAWrittenMailIsAnnounced()
+        {
+            var site = new Site().SignIn();
+            string subject = Unique();
+            var mail = new Dictionary<string, string> { ["hdf_Recipients"] = "admin", ["tbx_RecipientsText"] = "管理员", ["tbx_Subject"] = subject, ["tbx_Body"] = "x", ["btn_Send"] = "发送" };
+            string page = Post(site, P + "Post.aspx", site.GetText(P + "Post.aspx"), mail);
+            mail["tbx_Subject"] = subject + "b";
+            Assert.Contains("alert('成功：邮件已发送！')", page = Post(site, P + "Post.aspx", page, mail));
+            Assert.Equal(subject + "|" + subject + "b", Site.Sql("SELECT string_agg(subject, '|' ORDER BY id) FROM renlatia_mail WHERE censor AND subject LIKE '" + subject + "%'"));
+
+            mail.Remove("btn_Send");
+            page = Post(site, P + "Post.aspx", page, new Dictionary<string, string>(mail) { ["tbx_Subject"] = subject + "c", ["btn_Draft"] = "存草稿" });
+            Site.Sql("DELETE FROM renlatia_mail WHERE subject = '" + subject + "c'");   // the draft is deleted meanwhile
+            Assert.DoesNotContain("alert('成功", Post(site, P + "Post.aspx", page, new Dictionary<string, string>(mail) { ["tbx_Subject"] = subject + "c", ["btn_Send"] = "发送" }));
+        }
+
+        [Fact]
         public void UploadBeyondTheUserLimitIsRefusedWithTheFileName()
         {
             Site.AddUser("mailsmall");

@@ -57,22 +57,22 @@ namespace RenlaTia.App.OA.Mail
 
         protected void btn_Send_Click(object sender, EventArgs e)
         {
-            SaveMail(true);
-            ClientScript.RegisterStartupScript(this.GetType(), "", "alert('成功：邮件已发送！');", true);
+            if (SaveMail(true)) ClientScript.RegisterStartupScript(this.GetType(), "", "alert('成功：邮件已发送！');", true);
+            hdf_Id.Value = "";
+            ltl_Files.Text = "";
         }
 
         protected void btn_Draft_Click(object sender, EventArgs e)
         {
-            SaveMail(false);
-            ClientScript.RegisterStartupScript(this.GetType(), "", "alert('成功：邮件已存为草稿！');", true);
+            if (SaveMail(false)) ClientScript.RegisterStartupScript(this.GetType(), "", "alert('成功：邮件已存为草稿！');", true);
         }
 
-        // 保存邮件：Censor = 1 发送，0 草稿
-        protected void SaveMail(bool censor)
+        // 保存邮件：Censor = 1 发送，0 草稿；返回是否写入
+        protected bool SaveMail(bool censor)
         {
             Dictionary<string, string> user = (Dictionary<string, string>)Session["userData"];
             string body = Server.HtmlEncode(tbx_Body.Text);
-            string sqlcmd = "UPDATE RenlaTia_Mail SET Censor = @Censor, Subject = @Subject, Body = @Body, BodySize = @BodySize, Recipients = @Recipients, RecipientsText = @RecipientsText, AddresserText = @AddresserText, SendTime = getdate() WHERE Id = @Id AND Addresser = @Addresser AND Censor = 0; SELECT @Id";
+            string sqlcmd = "UPDATE RenlaTia_Mail SET Censor = @Censor, Subject = @Subject, Body = @Body, BodySize = @BodySize, Recipients = @Recipients, RecipientsText = @RecipientsText, AddresserText = @AddresserText, SendTime = getdate() WHERE Id = @Id AND Addresser = @Addresser AND Censor = 0";
             if (hdf_Id.Value == "")
             {
                 sqlcmd = "INSERT INTO RenlaTia_Mail (Censor, Subject, Body, BodySize, Recipients, RecipientsText, Addresser, AddresserText, SendTime) VALUES (@Censor, @Subject, @Body, @BodySize, @Recipients, @RecipientsText, @Addresser, @AddresserText, getdate()); SELECT SCOPE_IDENTITY()";
@@ -91,7 +91,9 @@ namespace RenlaTia.App.OA.Mail
             try
             {
                 conn.Open();
+                if (hdf_Id.Value != "") return cmd.ExecuteNonQuery() > 0;
                 hdf_Id.Value = cmd.ExecuteScalar().ToString();
+                return true;
             }
             finally
             {

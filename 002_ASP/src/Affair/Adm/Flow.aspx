@@ -44,7 +44,7 @@
             <dt>流程：
                 <asp:DropDownList ID="ddlKind" runat="server" DataSource='<%#RenlaTia.Lib.GetTable("SELECT Code,Name FROM RenlaTia_AffairKind WHERE ParentId = 0 AND " + Web.Lib.MyRule("RuleManage", User.Identity.Name, 0) + " ORDER BY OrderNo,Code") %>'
                     DataTextField="Name" DataValueField="Code" AppendDataBoundItems="True" CssClass="border"
-                    AutoPostBack="True">
+                    AutoPostBack="True" OnDataBound="ddlKind_DataBound">
                 </asp:DropDownList>
                 &nbsp;<asp:Label ID="lblTotal" runat="server"></asp:Label>
             </dt>

@@ -16,6 +16,12 @@ namespace RenlaTia.App.OA.Affair.Adm
             if (!IsPostBack) ddlKind.DataBind();
         }
 
+        protected void ddlKind_DataBound(object sender, EventArgs e)
+        {
+            lbtNewNode.DataBind();
+            lbtSetForm.DataBind();
+        }
+
         public void lbxTarget_DataBound(object sender, EventArgs e)
         {
             ((ListBox)sender).SelectedValue = DataBinder.Eval(((FormView)((ListBox)sender).NamingContainer).DataItem, "Target").ToString();
