@@ -4,7 +4,7 @@
 </asp:SqlDataSource>
 <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="False" DataSourceID="SqlDataSource1" ShowHeader="False">
     <Columns>
-        <asp:HyperLinkField DataTextField="Subject" DataNavigateUrlFields="Id" DataNavigateUrlFormatString="~/App/OA/Mail/View.aspx?id={0}" />
+        <asp:HyperLinkField DataTextField="Subject" DataNavigateUrlFields="Id" DataNavigateUrlFormatString="javascript:parent.addTab('MailView{0}','阅读邮件','OA/Mail/View.aspx?id={0}')" />
         <asp:BoundField DataField="AddresserText" />
         <asp:BoundField DataField="SendTime" DataFormatString="{0:MM-dd}" />
     </Columns>

@@ -34,7 +34,7 @@
                 <asp:TemplateField>
                     <ItemTemplate><asp:CheckBox ID="cbxCheck" runat="server" /></ItemTemplate>
                 </asp:TemplateField>
-                <asp:HyperLinkField DataNavigateUrlFields="Id" DataNavigateUrlFormatString="View.aspx?id={0}" DataTextField="Subject" HeaderText="主题" />
+                <asp:HyperLinkField DataNavigateUrlFields="Id" DataNavigateUrlFormatString="javascript:parent.addTab('MailView{0}','阅读邮件','OA/Mail/View.aspx?id={0}')" DataTextField="Subject" HeaderText="主题" />
                 <asp:BoundField DataField="AddresserText" HeaderText="发件人" />
                 <asp:BoundField DataField="SendTime" HeaderText="日期" />
             </Columns>
