@@ -90,7 +90,10 @@ namespace RenlaTia.Tests
             string name = "fl" + Guid.NewGuid().ToString("N").Substring(0, 8), code = NewFlow(name);
             var site = new Site().SignIn();
             string page = Post(site, path, Open(site, path, code), code, new Dictionary<string, string> { ["__EVENTTARGET"] = button });
-            Post(site, path, page, code, Node(name + "C", code + "0001"));
+            page = Post(site, path, page, code, Node(name + "C", code + "0001"));
+            string kinds = Regex.Match(page, "name=\"ddlKind\"[\\s\\S]*?</select>").Value;   // the flow once, still chosen
+            Assert.Single(Regex.Matches(kinds, "value=\"" + code + "\""));
+            Assert.Contains("selected=\"selected\" value=\"" + code + "\"", kinds);
             Assert.Equal(code + "0003|t|" + code + "0001|,admin,|1|3|t|f|",
                 Site.Sql("SELECT code, parentid = (SELECT id FROM renlatia_affairkind WHERE code = '" + code + "'), target, rulewrite, priority, orderno, rulemodify, censor, imagetype FROM renlatia_affairkind WHERE name = '" + name + "C'"));
         }

@@ -103,7 +103,16 @@ namespace RenlaTia.App.OA.Affair.Adm
         protected void FormView0_ItemInserted(object sender, FormViewInsertedEventArgs e)
         {
             SqlDataSource0.DataBind();
+            RebindKind();
+        }
+
+        // ddlKind appends its bound items: the list is emptied before it is bound again, and keeps its flow.
+        void RebindKind()
+        {
+            string kind = ddlKind.SelectedValue;
+            ddlKind.Items.Clear();
             ddlKind.DataBind();
+            if (ddlKind.Items.FindByValue(kind) != null) ddlKind.SelectedValue = kind;
         }
 
         protected void FormView0_ItemUpdated(object sender, FormViewUpdatedEventArgs e)
@@ -118,7 +127,7 @@ namespace RenlaTia.App.OA.Affair.Adm
         /// <param name="e"></param>
         protected void FormView0_ItemDeleted(object sender, FormViewDeletedEventArgs e)
         {
-            ddlKind.DataBind();
+            RebindKind();
         }
 
         protected void lbtNewNode_Command(object sender, CommandEventArgs e)
