@@ -94,6 +94,7 @@ namespace RenlaTia.Tests
             string kinds = Regex.Match(page, "name=\"ddlKind\"[\\s\\S]*?</select>").Value;   // the flow once, still chosen
             Assert.Single(Regex.Matches(kinds, "value=\"" + code + "\""));
             Assert.Contains("selected=\"selected\" value=\"" + code + "\"", kinds);
+            Assert.Contains(">" + name + "C</span>", page);   // the list shows the new node
             Assert.Equal(code + "0003|t|" + code + "0001|,admin,|1|3|t|f|",
                 Site.Sql("SELECT code, parentid = (SELECT id FROM renlatia_affairkind WHERE code = '" + code + "'), target, rulewrite, priority, orderno, rulemodify, censor, imagetype FROM renlatia_affairkind WHERE name = '" + name + "C'"));
         }
@@ -138,6 +139,7 @@ namespace RenlaTia.Tests
             page = Text(PostFile(site, path, page, Node(name + "E", code + "0002"), "image/png"));
             string sql = "SELECT name, target, imagetype, length(image) FROM renlatia_affairkind WHERE code = '" + code + "0001'";
             Assert.Equal(name + "E|" + code + "0002|image/png|4", Site.Sql(sql));
+            Assert.Contains(">" + name + "E</span>", page);   // the list shows the edit
             page = Post(site, path, Edit(site, path, page, code + "0001"), code, Node(name + "F", code + "0002"));
             Assert.Equal(name + "F|" + code + "0002|image/png|4", Site.Sql(sql));
             var clear = Node(name + "G", code + "0002");

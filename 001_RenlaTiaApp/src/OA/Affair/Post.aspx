@@ -36,7 +36,7 @@
                 if (r.data) id = r.data.id;
             });
         }
-        function drop(fid) { pageMethod("delFile", { id: id, fid: String(fid) }, function (r) { $("msg").textContent = r.error || r; files(); }); }
+        function drop(fid) { pageMethod("delFile", { id: id, fid: String(fid) }, function (r) { $("msg").textContent = r === true ? "" : r.error || "删除失败"; files(); }); }
         function upload(input) { postFiles("Upload.ashx", { id: id }, input.files, function (r) { $("msg").textContent = r.error; input.value = ""; files(); }); }
         function attach() { pageMethod("setAttach", { id: id, srcId: $("src").value }, function (r) { $("msg").textContent = r.error || ""; files(); }); }
         function doSend() {

@@ -7,7 +7,7 @@
     <script type="text/javascript">
         var id = new URLSearchParams(location.search).get("id");
         function $(e) { return document.getElementById(e); }
-        function say(r) { $("msg").textContent = r.error || (typeof r.data == "string" ? r.data : ""); return !r.error; }
+        function say(r) { $("msg").textContent = r.error || ""; return !r.error; }
         window.onload = function () {
             pageMethod("getData", { id: id }, function (r) {
                 if (!say(r)) return;

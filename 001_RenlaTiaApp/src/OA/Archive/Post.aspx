@@ -10,7 +10,7 @@
             pageMethod("save", { id: copy ? "" : $("hdfId").value, subject: $("tbxSubject").value, kind: $("hdfKind").value, body: $("body").value }, function (r) {
                 if (showError(r)) return;
                 if (!$("hdfId").value) $("hdfId").value = r;
-                $("result").innerHTML = r;
+                $("result").textContent = !r ? "未保存" : r == -1 ? "已保存" : "已另存为 " + r;
             });
             return false;
         }

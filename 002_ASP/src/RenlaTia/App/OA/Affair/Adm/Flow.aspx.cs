@@ -102,7 +102,7 @@ namespace RenlaTia.App.OA.Affair.Adm
 
         protected void FormView0_ItemInserted(object sender, FormViewInsertedEventArgs e)
         {
-            SqlDataSource0.DataBind();
+            GridView1.DataBind();
             RebindKind();
         }
 
@@ -117,7 +117,7 @@ namespace RenlaTia.App.OA.Affair.Adm
 
         protected void FormView0_ItemUpdated(object sender, FormViewUpdatedEventArgs e)
         {
-            SqlDataSource0.DataBind();
+            GridView1.DataBind();
         }
 
         /// <summary>
