@@ -50,6 +50,7 @@
         <asp:Panel ID="Panel" runat="server">
             <asp:TextBox ID="tbxFile" runat="server" OnInit="tbxFile_Init"></asp:TextBox>
             <input type="file" multiple="multiple" onchange="upload(this)" />
+            <a href="#" onclick="location.href = 'Post.aspx?Kind=' + document.getElementById('hdfKind').value; return false;">新建文档</a>
         </asp:Panel>
         <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="False" DataSourceID="SqlDataSource1" DataKeyNames="Id,File0Name"
             AllowPaging="True" PageSize="20" OnDataBound="GridView1_DataBound" OnRowDeleted="GridView1_RowDeleted">

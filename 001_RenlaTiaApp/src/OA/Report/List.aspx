@@ -36,7 +36,7 @@
                         <asp:CheckBox ID="cbxCheck" runat="server" />
                     </ItemTemplate>
                 </asp:TemplateField>
-                <asp:BoundField DataField="Subject" HeaderText="标题" />
+                <asp:HyperLinkField DataTextField="Subject" DataNavigateUrlFields="Id" DataNavigateUrlFormatString="View.aspx?id={0}" HeaderText="标题" />
                 <asp:BoundField DataField="RecipientsText" HeaderText="接收人" />
                 <asp:BoundField DataField="SendTime" HeaderText="发布时间" />
                 <asp:BoundField DataField="RevertTime" HeaderText="回复期限" DataFormatString="{0:d}" />
