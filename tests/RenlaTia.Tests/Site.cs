@@ -19,18 +19,15 @@ namespace RenlaTia.Tests
     {
         public static readonly string Root = FindRoot();
         public static readonly string Url = "http://127.0.0.1:8090";
-        static readonly object StartLock = new object();
-        static bool started;
 
         public readonly CookieContainer Cookies = new CookieContainer();
         public readonly HttpClient Http;
 
+        // Started before any test uses the site, its database or its accounts.
+        static Site() => Run("bash", "site.sh", "start");
+
         public Site()
         {
-            lock (StartLock)
-            {
-                if (!started) { Run("bash", "site.sh", "start"); started = true; }
-            }
             Http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(3) };
         }
 
