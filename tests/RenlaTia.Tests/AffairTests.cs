@@ -199,6 +199,27 @@ namespace RenlaTia.Tests
             Assert.Equal("该信息不存在可能被删除！", Call(site, "View.aspx", "getData", new { id = "0" }).GetProperty("error").GetString());
         }
 
+        [Fact]
+        public void AnEndedAffairLeadsItsCopyRecipientToViewWhereReadingTakesItOffTheToDoList()
+        {
+            var site = new Site().SignIn();
+            Site.AddUser("affaircc");
+            string subject = Unique(), id = NewAffair(subject, team: "00010003"), waiting = NewAffair(subject + "w");
+            Site.Sql("UPDATE renlatia_affair SET recipients = 'affaircc' WHERE id = " + waiting);
+            Call(site, "work.aspx", "setData", new { id, index = "1", node = "00010003", nodeText = "办公室归档", team = "9999", title = "t", subject, memo = "{}", result = "同意", opinion = "", recipients = "affaircc", recipientsText = "Taffaircc" });
+
+            var cc = new Site().SignIn("affaircc", "pass123");
+            string page = cc.GetText(P + "receive.aspx");
+            Post(cc, P + "receive.aspx", ref page, new() { ["tbx_Keyword"] = subject, ["btnSearch"] = "搜索" });
+            Assert.Contains("href=\"View.aspx?id=" + id + "\">" + subject + "<", page);
+            Assert.Contains("href=\"work.aspx?id=" + waiting + "\">" + subject + "w<", page);
+            Call(cc, "View.aspx", "setData", new { id });
+            page = cc.GetText(P + "receive.aspx");
+            Post(cc, P + "receive.aspx", ref page, new() { ["tbx_Keyword"] = subject, ["btnSearch"] = "搜索" });
+            Assert.DoesNotContain(">" + subject + "<", page);
+            Assert.Contains(">" + subject + "w<", page);
+        }
+
         static string Post(Site site, string path, ref string page, Dictionary<string, string> fields)
         {
             var r = site.PostBack(path, page, fields);

@@ -70,6 +70,15 @@ namespace RenlaTia.Tests
             // Without its image data it opens in the form instead.
             Site.Sql("UPDATE renlatia_template SET image = NULL WHERE name = '" + name + "'");
             page = Select(site, path, page, name);
+            Site.Sql("UPDATE renlatia_template SET image = '\\x0102' WHERE name = '" + name + "'");
+
+            // Saving it with a new file answers with the page and its alert, not with the file of the template selected again.
+            page = site.PostBack(path, page, new Dictionary<string, string> { ["__EVENTTARGET"] = "FormView1$EditButton" }).Content.ReadAsStringAsync().Result;
+            r = PostFile(site, path, page, new Dictionary<string, string> { ["FormView1$NameTextBox"] = name, ["FormView1$OrderNoTextBox"] = "1", ["FormView1$UpdateButton"] = "x" },
+                "FormView1$fupImage", "b.txt", new byte[] { 4, 5, 6, 7 }, "text/plain");
+            page = r.Content.ReadAsStringAsync().Result;
+            Assert.Contains("alert('成功：当前模板修改成功！')", page);
+            Assert.Equal("b.txt|txt|text/plain|4", Site.Sql("SELECT url || '|' || target || '|' || imagetype || '|' || length(image) FROM renlatia_template WHERE name = '" + name + "'"));
 
             page = site.PostBack(path, page, new Dictionary<string, string> { ["__EVENTTARGET"] = "FormView1$EditButton" }).Content.ReadAsStringAsync().Result;
             page = site.PostBack(path, page, new Dictionary<string, string> { ["FormView1$NameTextBox"] = name + "b", ["FormView1$OrderNoTextBox"] = "2", ["FormView1$cbxImageEmpty"] = "on", ["FormView1$UpdateButton"] = "x" }).Content.ReadAsStringAsync().Result;

@@ -115,9 +115,13 @@ namespace RenlaTia.Tests
             site.Method(path, "setData", new { id });
             Assert.Equal("1", Site.Sql("SELECT viewamount FROM renlatia_report WHERE id = " + id));
 
-            string fileId = site.Method(path, "save", new { id = "", subject, kind = "0001", body = "<p>x</p>" });
-            Assert.Equal("xls|0001|<p>x</p>|8|admin|false", Site.Sql("SELECT team || '|' || kind || '|' || body || '|' || bodysize || '|' || addresser || '|' || censor FROM renlatia_file WHERE id = " + fileId));
+            // 保存 sends hdfId as the page leaves it (empty), so a cabinet file that shares the report's id stays as it was.
             Site.Sql("INSERT INTO renlatia_file (id, subject, addresser) VALUES (" + id + ", '" + subject + "', 'admin')");
+            string page = site.GetText(path + "?id=" + id), hdfId = Regex.Match(page, "name=\"hdfId\" id=\"hdfId\" value=\"([^\"]*)\"").Groups[1].Value;
+            Assert.DoesNotMatch("\"hdfId\"\\)\\.value = id\\b", page);
+            string fileId = site.Method(path, "save", new { id = hdfId, subject, kind = "0001", body = "<p>x</p>" });
+            Assert.Equal("xls|0001|<p>x</p>|8|admin|false", Site.Sql("SELECT team || '|' || kind || '|' || body || '|' || bodysize || '|' || addresser || '|' || censor FROM renlatia_file WHERE id = " + fileId));
+            Assert.Equal(subject + "||admin", Site.Sql("SELECT subject || '|' || coalesce(body, '') || '|' || addresser FROM renlatia_file WHERE id = " + id));
             Assert.Equal(subject, JsonDocument.Parse(site.Method(path, "load", new { id })).RootElement.GetProperty("subject").GetString());
             Assert.Equal("true", Site.Sql("SELECT censor::text FROM renlatia_file WHERE id = " + id));
             Assert.Equal("-1", site.Method(path, "save", new { id, subject = subject + "b", kind = "0001", body = "y" }));

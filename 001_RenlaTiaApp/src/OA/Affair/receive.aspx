@@ -7,7 +7,7 @@
 <body>
     <form id="form1" runat="server">
         <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:ConnRenlaTia %>"
-            SelectCommand="SELECT Id, Subject, (SELECT Name FROM RenlaTia_AffairKind WHERE Code = RenlaTia_Affair.Kind) AS KindName, AddresserText, SendTime FROM RenlaTia_Affair WHERE Kind LIKE @Kind + '%' AND DATEDIFF(day, @Date1, SendTime) >= 0 AND DATEDIFF(day, @Date2, SendTime) <= 0 AND Subject LIKE '%' + @Keyword + '%'"
+            SelectCommand="SELECT Id, CASE WHEN Team = '9999' THEN 'View' ELSE 'work' END AS Page, Subject, (SELECT Name FROM RenlaTia_AffairKind WHERE Code = RenlaTia_Affair.Kind) AS KindName, AddresserText, SendTime FROM RenlaTia_Affair WHERE Kind LIKE @Kind + '%' AND DATEDIFF(day, @Date1, SendTime) >= 0 AND DATEDIFF(day, @Date2, SendTime) <= 0 AND Subject LIKE '%' + @Keyword + '%'"
             CancelSelectOnNullParameter="False" OnInit="SqlDataSource1_Init" OnSelected="SqlDataSource1_Selected">
             <SelectParameters>
                 <asp:ControlParameter ControlID="ddl_Kind" Name="Kind" PropertyName="SelectedValue" ConvertEmptyStringToNull="False" />
@@ -31,7 +31,7 @@
         <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="False" AllowPaging="True" PageSize="20"
             DataKeyNames="Id" DataSourceID="SqlDataSource1" OnDataBound="GridView1_DataBound">
             <Columns>
-                <asp:HyperLinkField DataTextField="Subject" DataNavigateUrlFields="Id" DataNavigateUrlFormatString="work.aspx?id={0}" HeaderText="标题" />
+                <asp:HyperLinkField DataTextField="Subject" DataNavigateUrlFields="Page,Id" DataNavigateUrlFormatString="{0}.aspx?id={1}" HeaderText="标题" />
                 <asp:BoundField DataField="KindName" HeaderText="类型" />
                 <asp:BoundField DataField="AddresserText" HeaderText="申请人" />
                 <asp:BoundField DataField="SendTime" HeaderText="日期" />

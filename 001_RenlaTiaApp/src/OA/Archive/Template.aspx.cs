@@ -186,6 +186,7 @@ namespace RenlaTia.App.OA.Archive
 
         protected void TreeView1_SelectedNodeChanged(object sender, EventArgs e)
         {
+            if (Request.Form["__EVENTTARGET"] != TreeView1.UniqueID) return;//只在用户点选节点时下载（Mono 在代码选中节点时也引发此事件）
             DataRow dr = Lib.GetFields("RenlaTia_Template", "Name, Target, Image, ImageType", "Code = '" + TreeView1.SelectedValue.Replace("'", "''") + "'");
             if (dr != null && dr["Image"] != DBNull.Value)
             {

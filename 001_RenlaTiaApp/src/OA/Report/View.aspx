@@ -22,7 +22,6 @@
     <script type="text/javascript" src="../../Scripts/WebLib.min.js"></script>
     <script type="text/javascript">
         var id = new URLSearchParams(location.search).get("id");
-        document.getElementById("hdfId").value = id;
         pageMethod("getData", { id: id }, function (r) {
             if (showError(r)) return;
             var t = document.getElementById("rows");

@@ -10,6 +10,7 @@
     <link href="../../../../content/renlatia.min.css" rel="stylesheet" type="text/css" />
     <link href="../../../../content/jquery.tooltip.css" rel="stylesheet" type="text/css" />
     <script src="../../../Scripts/WebLib.min.js?v=17.11.6<%=Application["Upgrade"]!=null&&System.Convert.ToBoolean(Application["Upgrade"])?"?"+DateTime.Now.ToString("fff"):"" %>" type="text/javascript"></script>
+    <script src="../../../Scripts/jquery.min.js" type="text/javascript"></script>
     <script src="../../../Scripts/jquery.tooltip.min.js?v=17.11.6" type="text/javascript"></script>
     <script type="text/javascript">
         $(document).ready(function () {
