@@ -192,9 +192,7 @@ namespace RenlaTia.App
 			};
 			MembershipUser u = Membership.GetUser();
 			Membership.UpdateUser(u);
-			// Values are joined into the JSON text without escaping, so a quote or backslash in a
-			// name gives output that does not parse.
-			string json = "{\"title\":\"" + System.Web.HttpContext.Current.Application["AppName"] + "\",\"user\":\"" + user+ "\",\"name\":\"" + ud[0] + "\",\"kind\":\"" + ud[1] + "\",\"dept\":\"" +  ud[2] + "\",\"size\":\"" + ud[3] + "\",\"mass\":\"" + ud[4] + "\"}";
+			string json = "{\"title\":\"" + System.Web.HttpContext.Current.Application["AppName"] + "\",\"user\":\"" + Web.Lib.FmtJson(user) + "\",\"name\":\"" + Web.Lib.FmtJson(ud[0]) + "\",\"kind\":\"" + Web.Lib.FmtJson(ud[1]) + "\",\"dept\":\"" + Web.Lib.FmtJson(ud[2]) + "\",\"size\":\"" + ud[3] + "\",\"mass\":\"" + ud[4] + "\"}";
 			return "{\"data\":"+json+",\"error\":\"\"}";
 		}
 		

@@ -71,6 +71,7 @@ namespace RenlaTia.Tests
             var r = Login(new Site(), "iptest", "pass123");
             Assert.Contains("alert('失败：当前IP地址不允许登录！')", r.Content.ReadAsStringAsync().Result);
             Assert.True(Logs("%iptest”通过电脑手动登录失败！当前IP不允许登录%") > 0);
+            Assert.Equal("{\"data\":\"\",\"error\":\"当前IP地址不允许登录！\"}", new Site().Method("/login.aspx", "login", new { UserName = "iptest", PassWord = "pass123" }));
 
             Site.Sql("UPDATE system_userdetail SET allowip = '10.1.*.*,127.0.*.*' WHERE username = 'iptest'");
             var site = new Site();

@@ -42,7 +42,7 @@ namespace RenlaTia.Tests
             Assert.Contains("title=\"" + user + "\"", page);
             Assert.DoesNotContain("总部", page);
             page = Text(site.PostBack(User, page, new Dictionary<string, string> { ["tbx_Keyword"] = "", ["btnSearch"] = "搜索" }));
-            Assert.Contains("总部", page);
+            Assert.Matches("name=\"TreeView1_cs_1_0\" type=\"checkbox\" /><a[^>]*>总部", page);   // a user who may pick several may pick the kind too
         }
 
         [Fact]

@@ -34,6 +34,7 @@ namespace RenlaTia.Tests
             Assert.Matches("id=\"FormView1_lblSize\">\\d+M<", page);
             Assert.Equal("RenlaTia,Web", Options(page, "FormView1$DB"));   // the SQL Server connection strings only
             string db = Option(page, "FormView1$DB", "RenlaTia");
+            Assert.Equal("ConnRenlaTia", db);   // the connection's name, not its string, goes to the browser
             Post(site, "/App/Sys/Backup.aspx", ref page, new() { ["FormView1$DB"] = db, ["FormView1$OP"] = Option(page, "FormView1$OP", "完整备份"), ["FormView1$INIT"] = "INIT", ["FormView1$COMPRESSION"] = "COMPRESSION", ["FormView1$OBJ"] = Option(page, "FormView1$OBJ", "新建文件"), ["FormView1$Run"] = "备份" });
             Assert.Contains("源数据库 RenlaTia 完整备份成功！", page);
             string file = new DirectoryInfo(Path.Combine(Site.Root, "site/App_Data_Backup")).GetFiles("RenlaTia*Full.bak").OrderBy(f => f.LastWriteTime).Last().Name;
@@ -63,6 +64,7 @@ namespace RenlaTia.Tests
             string page = site.GetText("/App/Sys/Upgrade.aspx");
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = "Menu1", ["__EVENTARGUMENT"] = "1" });
             Assert.Equal("ConnRenlaTia,ConnWeb", Options(page, "ddlConnStr"));
+            Assert.Equal("ConnRenlaTia", Option(page, "ddlConnStr", "ConnRenlaTia"));
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = "FormView1$NewButton" });
             Post(site, "/App/Sys/Upgrade.aspx", ref page, new() { ["__EVENTTARGET"] = "FormView1$InsertButton", ["FormView1$VersionTextBox"] = version, ["FormView1$ReleaseDateTextBox"] = "2026-12-01", ["FormView1$UpdateDataBaseTextBox"] = "CREATE TABLE " + table + " (Id int)" });
             Assert.Contains("alert('成功：当前升级包增加成功！')", page);

@@ -28,14 +28,14 @@ namespace RenlaTia.App.Common
             Response.Cache.SetCacheability(HttpCacheability.NoCache);
             Response.Cache.SetNoStore();
             this.tbx_Keyword.Focus();
+            //是否允许选择多个人员（回发时展开或搜索出的节点同样需要）
+            Dictionary<string, string> userData = (Dictionary<string, string>)Session["userData"];
+            if (userData.ContainsKey("mass") && userData["mass"].ToString() != "" && userData["mass"].ToString() != "0")
+            {
+                Mass = true;
+            }
             if (!IsPostBack)
             {
-                //是否允许选择多个人员
-                Dictionary<string, string> userData = (Dictionary<string, string>)Session["userData"];
-                if (userData.ContainsKey("mass") && userData["mass"].ToString() != "" && userData["mass"].ToString() != "0")
-                {
-                    Mass = true;
-                }
                 PopulateOrganization(TreeView1.Nodes[1]);
             }
         }

@@ -319,7 +319,7 @@ namespace RenlaTia
                     {
                         if (Reader.Read())
                         {
-                            ResultValue = "[{\"Code\":\"" + Reader["Code"].ToString() + "\",\"Name\":\"" + Reader["Name"].ToString() + "\"}]";
+                            ResultValue = "[{\"Code\":\"" + Web.Lib.FmtJson(Reader["Code"].ToString()) + "\",\"Name\":\"" + Web.Lib.FmtJson(Reader["Name"].ToString()) + "\"}]";
                         }
                         break;
                     }
@@ -586,7 +586,7 @@ namespace RenlaTia
         {
             long ResultValue = 0;
             SqlConnection Conn = new SqlConnection(ConnRenlaTia);
-            string SQL = "SELECT SUM(BodySize) + SUM(File0Size) + SUM(File1Size) + SUM(File2Size) + SUM(File3Size) + SUM(File4Size) + SUM(File5Size) + SUM(File6Size) + SUM(File7Size) + SUM(File8Size) + SUM(File9Size) FROM " + TableName + " WHERE Kind LIKE @Kind + '%'";
+            string SQL = "SELECT ISNULL(SUM(BodySize), 0) + ISNULL(SUM(File0Size), 0) + ISNULL(SUM(File1Size), 0) + ISNULL(SUM(File2Size), 0) + ISNULL(SUM(File3Size), 0) + ISNULL(SUM(File4Size), 0) + ISNULL(SUM(File5Size), 0) + ISNULL(SUM(File6Size), 0) + ISNULL(SUM(File7Size), 0) + ISNULL(SUM(File8Size), 0) + ISNULL(SUM(File9Size), 0) FROM " + TableName + " WHERE Kind LIKE @Kind + '%'";
             SqlCommand Comm = new SqlCommand(SQL, Conn);
             Comm.Parameters.AddWithValue("@Kind", Kind ?? "");
             try
@@ -625,7 +625,7 @@ namespace RenlaTia
         {
             long ResultValue = 0;
             SqlConnection Conn = new SqlConnection(ConnRenlaTia);
-            string SQL = "SELECT SUM(BodySize) + SUM(File0Size) + SUM(File1Size) + SUM(File2Size) + SUM(File3Size) + SUM(File4Size) + SUM(File5Size) + SUM(File6Size) + SUM(File7Size) + SUM(File8Size) + SUM(File9Size) FROM " + TableName + " WHERE " + FieldName + " = @UserName";
+            string SQL = "SELECT ISNULL(SUM(BodySize), 0) + ISNULL(SUM(File0Size), 0) + ISNULL(SUM(File1Size), 0) + ISNULL(SUM(File2Size), 0) + ISNULL(SUM(File3Size), 0) + ISNULL(SUM(File4Size), 0) + ISNULL(SUM(File5Size), 0) + ISNULL(SUM(File6Size), 0) + ISNULL(SUM(File7Size), 0) + ISNULL(SUM(File8Size), 0) + ISNULL(SUM(File9Size), 0) FROM " + TableName + " WHERE " + FieldName + " = @UserName";
             SqlCommand Comm = new SqlCommand(SQL, Conn);
             Comm.Parameters.AddWithValue("@UserName", UserName ?? "");
             try
@@ -1169,7 +1169,8 @@ namespace RenlaTia
         public static bool FileIsFull(string UserName)
         {
             bool IsFull = false;
-            long FileSpace = long.Parse(Web.Lib.GetField("system_UserDetail", "FileSpace", "UserName = '" + SafeText(UserName) + "'"));
+            long FileSpace;
+            long.TryParse(Web.Lib.GetField("system_UserDetail", "FileSpace", "UserName = '" + SafeText(UserName) + "'"), out FileSpace);
             long FileWrite = CountSize("RenlaTia_File", "RuleManage", UserName) / 1024 / 1024;
             if (FileWrite >= FileSpace)
             {
@@ -1459,7 +1460,8 @@ namespace RenlaTia
             }
             catch (Exception ex)
             {
-                //记录日志
+                //记录日志，未标记下达时间的任务不分发
+                Count = 0;
                 Web.Lib.MyLog("系统日志", 2, "RenlaTia.Lib.GetTask：" + ex.Message.Replace("'", "''"), "", ex.Source.Replace("'", "''"), "System");
             }
             finally

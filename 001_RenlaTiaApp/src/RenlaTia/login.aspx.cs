@@ -182,13 +182,26 @@ namespace RenlaTia
         {
             string data = "\"\"";
             string error = "";
-            if (Membership.ValidateUser(UserName, PassWord))
+            System.Data.DataTable allow = Web.Lib.GetTable("SELECT AllowIP FROM system_UserDetail WHERE UserName = @p0", UserName);
+            string ip = allow.Rows.Count == 0 ? "" : allow.Rows[0][0].ToString();
+            string[] arrIp = HttpContext.Current.Request.UserHostAddress.Split(".".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+            if (ip != "" && arrIp.Length == 4)
+            {
+                ip = ("," + ip + ",").Replace(".*,", "." + arrIp[3] + ",");
+                ip = ip.Replace(".*." + arrIp[3] + ",", "." + arrIp[2] + "." + arrIp[3] + ",");
+                ip = ip.Replace(".*." + arrIp[2] + "." + arrIp[3] + ",", "." + arrIp[1] + "." + arrIp[2] + "." + arrIp[3] + ",");
+                if (!ip.Contains("," + HttpContext.Current.Request.UserHostAddress + ","))
+                {
+                    error = "当前IP地址不允许登录！";
+                }
+            }
+            if (error == "" && Membership.ValidateUser(UserName, PassWord))
             {
                 FormsAuthenticationTicket authTicket = new FormsAuthenticationTicket(1, UserName, DateTime.Now, DateTime.Now.AddYears(1), true, "");
                 string ticket = FormsAuthentication.Encrypt(authTicket);
                 data = "{\"cookieName\":\"" + FormsAuthentication.FormsCookieName + "\",\"cookieValue\":\"" + ticket + "\"}";
             }
-            else
+            else if (error == "")
             {
                 error = "用户名或密码错误！";
             }
@@ -199,8 +212,11 @@ namespace RenlaTia
         public static string logout()
         {
             MembershipUser member = Membership.GetUser();
-            member.LastActivityDate = member.LastActivityDate.Subtract(new TimeSpan(0, Membership.UserIsOnlineTimeWindow + 1, 0));
-            Membership.UpdateUser(member);
+            if (member != null)
+            {
+                member.LastActivityDate = member.LastActivityDate.Subtract(new TimeSpan(0, Membership.UserIsOnlineTimeWindow + 1, 0));
+                Membership.UpdateUser(member);
+            }
             FormsAuthentication.SignOut();
             return "{\"data\":\"" + FormsAuthentication.FormsCookieName + "\",\"error\":\"\"}";
         }

@@ -42,7 +42,7 @@ namespace RenlaTia.App.Sys
             DropDownList ddl = sender as DropDownList;
             for (int i = 0; i < ConfigurationManager.ConnectionStrings.Count; i++)
             {
-                ListItem item = new ListItem(ConfigurationManager.ConnectionStrings[i].Name.Replace("Conn", ""), ConfigurationManager.ConnectionStrings[i].ConnectionString);
+                ListItem item = new ListItem(ConfigurationManager.ConnectionStrings[i].Name.Replace("Conn", ""), ConfigurationManager.ConnectionStrings[i].Name);
                 if (ConfigurationManager.ConnectionStrings[i].ProviderName == "System.Data.SqlClient")
                     ddl.Items.Add(item);
             }
@@ -110,7 +110,7 @@ namespace RenlaTia.App.Sys
                 }
             }
 
-            SqlConnection conn = new SqlConnection(ddlDB.SelectedValue);           
+            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings[ddlDB.SelectedValue].ConnectionString);           
             SqlCommand comm = new SqlCommand(String.Format(OP.SelectedValue, path + obj, init, compression), conn);
             try
             {
@@ -140,7 +140,7 @@ namespace RenlaTia.App.Sys
         protected void ZIP_Click(object sender, EventArgs e)
         {
             DropDownList ddlDB = FormView1.FindControl("DB") as DropDownList;
-            SqlConnection conn = new SqlConnection(ddlDB.SelectedValue);
+            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings[ddlDB.SelectedValue].ConnectionString);
             string sql = @"DECLARE @DB VARCHAR(500);
             SET @DB = DB_NAME();
             EXEC('ALTER DATABASE [' + @DB + '] SET RECOVERY SIMPLE');
@@ -181,7 +181,7 @@ namespace RenlaTia.App.Sys
             RadioButtonList OP = FormView2.FindControl("OP2") as RadioButtonList;
             string obj = ((DropDownList)FormView2.FindControl("OBJ2")).SelectedValue;
             string recovery = ((RadioButtonList)FormView2.FindControl("RECOVERY")).SelectedValue;
-            SqlConnection conn = new SqlConnection(ddlDB.SelectedValue);
+            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings[ddlDB.SelectedValue].ConnectionString);
             SqlCommand comm = new SqlCommand(String.Format(OP.SelectedValue, path + obj, recovery), conn);
             try
             {
@@ -233,7 +233,7 @@ namespace RenlaTia.App.Sys
         {
             int dbSize = 0;
             DropDownList ddlDB = FormView1.FindControl("DB") as DropDownList;
-            SqlConnection conn = new SqlConnection(ddlDB.SelectedValue);
+            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings[ddlDB.SelectedValue].ConnectionString);
             SqlCommand comm = new SqlCommand("select sum(size * (8192/1024)/1024) from sysfiles", conn);
             try
             {

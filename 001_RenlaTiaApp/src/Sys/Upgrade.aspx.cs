@@ -25,7 +25,7 @@ namespace RenlaTia.App.Sys
                 DropDownList1.DataBind();
                 for (int i = 0; i < ConfigurationManager.ConnectionStrings.Count; i++)
                 {
-                    ListItem item = new ListItem(ConfigurationManager.ConnectionStrings[i].Name, ConfigurationManager.ConnectionStrings[i].ConnectionString);
+                    ListItem item = new ListItem(ConfigurationManager.ConnectionStrings[i].Name, ConfigurationManager.ConnectionStrings[i].Name);
                     if (ConfigurationManager.ConnectionStrings[i].ProviderName == "System.Data.SqlClient")
                         ddlConnStr.Items.Add(item);
                 }
@@ -85,7 +85,7 @@ namespace RenlaTia.App.Sys
             {
                 string returnMsg = "";
                 string[] cmdArray = UpCommand.Split('|');
-                SqlConnection myConnection = new SqlConnection(ddlConnStr.SelectedValue);
+                SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings[ddlConnStr.SelectedValue].ConnectionString);
                 SqlCommand myCommand = new SqlCommand();
                 try
                 {
