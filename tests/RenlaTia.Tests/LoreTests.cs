@@ -222,6 +222,48 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void ImgAndGetDetailFollowTheReadRule()
+        {
+            string code = NextTopCode(), subject = Name("R"), id = Item(new Site().SignIn(), subject, "somebody");
+            Site.Sql("INSERT INTO renlatia_lorekind (parentid, code, name, ruleread) VALUES (0, '" + code + "', '" + Name("R") + "', 'somebody')");
+            Site.Sql("UPDATE renlatia_lore SET kind = '" + code + "' WHERE id = " + id);
+            Site.AddUser("lorebob");
+            var bob = new Site().SignIn("lorebob", "pass123");
+            Assert.Empty(bob.Get("/App/OA/Lore/Img.ashx?id=" + id + "&fid=1").Content.ReadAsByteArrayAsync().Result);
+            Assert.DoesNotContain(subject, bob.Method(View, "GetDetail", new { id }));
+        }
+
+        [Fact]
+        public void ViewAndGetDetailKeepQuotesAndBackslashes()
+        {
+            var site = new Site().SignIn();
+            string subject = Name("Q") + " \"x\"", id = Item(site, subject);
+            Site.Sql("UPDATE renlatia_lore SET body = 'a\\b', file0name = 'say \"hi\".txt' WHERE id = " + id);
+            var detail = JsonDocument.Parse(site.Method(View, "GetDetail", new { id })).RootElement;
+            Assert.Equal(subject + "|a\\b", detail.GetProperty("subject").GetString() + "|" + detail.GetProperty("body").GetString());
+            string files = Regex.Match(site.GetText(View + "?id=" + id), @"linkFile\('Files','/App/OA/Lore/File\.ashx',(\[.*?\])\);").Groups[1].Value;
+            Assert.Equal("say \"hi\".txt", JsonDocument.Parse(files).RootElement[0].GetProperty("fileName").GetString());
+        }
+
+        [Fact]
+        public void UploadByAUserWithAQuoteInHisNameStoresHimAndTheShrunkPictureWhole()
+        {
+            Site.AddUser("loreoneil");
+            Site.Sql("UPDATE system_userdetail SET truename = 'O''Neil' WHERE username = 'loreoneil'");
+            string id = Upload(new Site().SignIn("loreoneil", "pass123"), "", "0001", ("wide.bmp", "image/bmp", Bmp(1400, 10)))[0].GetProperty("id").GetString();
+            Assert.Equal("loreoneil|O'Neil|true", Site.Sql("SELECT addresser || '|' || addressertext || '|' || (octet_length(file0) = get_byte(file0, 2) + 256 * get_byte(file0, 3) + 65536 * get_byte(file0, 4)) FROM renlatia_lore WHERE id = " + id));
+        }
+
+        [Fact]
+        public void ManagerSeesAKindWhoseParentHeMayNotManage()
+        {
+            string parent = Name("P"), child = Name("C"), code = NextTopCode();
+            Site.Sql("INSERT INTO renlatia_lorekind (parentid, code, name, rulemanage) VALUES (0, '" + code + "', '" + parent + "', 'bob')");
+            Site.Sql("INSERT INTO renlatia_lorekind (parentid, code, name, rulemanage) SELECT id, '" + code + "0001', '" + child + "', 'admin' FROM renlatia_lorekind WHERE code = '" + code + "'");
+            Assert.Contains(">" + child + "</a>", new Site().SignIn().GetText(Adm));
+        }
+
+        [Fact]
         public void LoreOpensTheListOfLatestUnreadItemsSentToTheUser()
         {
             var site = new Site().SignIn();

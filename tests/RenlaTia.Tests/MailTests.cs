@@ -97,6 +97,16 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void UploadAddsOnlyToTheUsersOwnDraft()
+        {
+            var site = new Site().SignIn();
+            string k = Unique(), mine = NewMail(k, addresser: "admin", censor: false), other = NewMail(k + "b", censor: false);
+            Assert.Equal(0, Upload(site, mine, "a.png", Png).GetProperty("data")[0].GetProperty("fid").GetInt32());
+            Assert.Equal(0, Upload(site, other, "a.png", Png).GetProperty("data").GetArrayLength());
+            Assert.Equal("a.png|", Site.Sql("SELECT string_agg(coalesce(file0name, ''), '|' ORDER BY id) FROM renlatia_mail WHERE id IN (" + mine + ", " + other + ")"));
+        }
+
+        [Fact]
         public void InboxFiltersPagesMarksReadFilesAwayAndDeletes()
         {
             var site = new Site().SignIn();
@@ -122,7 +132,7 @@ namespace RenlaTia.Tests
             Assert.Equal(",admin,", Site.Sql("SELECT rulelist FROM renlatia_mail WHERE subject = '" + k + "-18'"));
             Assert.Contains("当前有21封邮件", page);
             Assert.DoesNotContain(k + "-18", page);
-            Assert.Equal(22, Call(site, "Receive.aspx", "getList", Dates(k)).GetProperty("data").GetArrayLength());
+            Assert.Equal(21, Call(site, "Receive.aspx", "getList", Dates(k)).GetProperty("data").GetArrayLength());
         }
 
         [Fact]
@@ -163,6 +173,15 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void ForwardingAMailWhoseSubjectHasAnApostropheKeepsTheScriptWhole()
+        {
+            var site = new Site().SignIn();
+            string k = Unique(), id = NewMail(k + " it''s"), page = site.GetText(P + "View.aspx?id=" + id);
+            page = Post(site, P + "View.aspx?id=" + id, page, new Dictionary<string, string> { ["FormView1$TransmitMail.x"] = "1", ["FormView1$TransmitMail.y"] = "1" });
+            Assert.Contains("'转发邮件：" + k + " it\\u0027s'", page);
+        }
+
+        [Fact]
         public void DraftsListOpenForEditFileAwayAndDelete()
         {
             var site = new Site().SignIn();
@@ -188,6 +207,7 @@ namespace RenlaTia.Tests
             var site = new Site().SignIn();
             string k = Unique(), id = WithFile(k);
             Site.Sql("INSERT INTO renlatia_mailsave (id, subject, body, recipients, addresser, addressertext, sendtime, rulemanage, file0, file0name, file0type, file0size) SELECT id, subject, body, recipients, addresser, addressertext, sendtime, 'admin', file0, file0name, file0type, file0size FROM renlatia_mail WHERE id = " + id);
+            Site.Sql("DELETE FROM renlatia_mail WHERE id = " + id);   // filed away, the live mail is gone
             Assert.Equal(k, Call(site, "Save.aspx", "getList", Dates(k)).GetProperty("data")[0].GetProperty("subject").GetString());
 
             string read = site.GetText(P + "Read.aspx?id=" + id);
@@ -196,6 +216,7 @@ namespace RenlaTia.Tests
             var data = Call(site, "Read.aspx", "getRead", new { id }).GetProperty("data");
             Assert.Equal(k, data.GetProperty("title").GetString());
             Assert.Equal("a.png", data.GetProperty("file")[0].GetProperty("fileName").GetString());
+            Assert.Equal(Png, site.Get(data.GetProperty("file")[0].GetProperty("fileUrl").GetString()).Content.ReadAsByteArrayAsync().Result);
             Call(site, "Read.aspx", "setRead", new { id });
             Assert.Equal(",admin,|管理员|1", Site.Sql("SELECT ruleread || '|' || rulereadtext || '|' || viewamount FROM renlatia_mailsave WHERE id = " + id));
 
@@ -215,6 +236,7 @@ namespace RenlaTia.Tests
             Assert.Equal(Png, file.Content.ReadAsByteArrayAsync().Result);
             Assert.Empty(site.Get(P + "File.ashx?id=" + other + "&fid=0").Content.ReadAsByteArrayAsync().Result);
             Assert.Equal(Png, site.Get(P + "Img.ashx?id=" + mine + "&fid=0").Content.ReadAsByteArrayAsync().Result);
+            Assert.Empty(site.Get(P + "Img.ashx?id=" + other + "&fid=0").Content.ReadAsByteArrayAsync().Result);
             Assert.Equal(2, site.Get(P + "Img.ashx?id=" + mine + "&fid=0&width=2").Content.ReadAsByteArrayAsync().Result[19]); // IHDR width
         }
 

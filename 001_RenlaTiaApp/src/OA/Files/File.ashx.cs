@@ -41,6 +41,7 @@ namespace RenlaTia.App.OA.Files
                         }
                         context.Response.AddHeader("content-disposition", "attachment;filename=\"" + Web.Lib.ToHexString(FileName) + "\"");
                         context.Response.BinaryWrite((byte[])dr["File0"]);
+                        Lib.MyView("RenlaTia_File", int.Parse(objId.ToString()), context.User.Identity.Name);
                     }
                     dr.Close();
                     dr.Dispose();
@@ -52,7 +53,6 @@ namespace RenlaTia.App.OA.Files
                 }
                 finally
                 {
-                    Lib.MyView("RenlaTia_File", int.Parse(objId.ToString()), context.User.Identity.Name);
                     cmd.Dispose();
                     conn.Close();
                     conn.Dispose();

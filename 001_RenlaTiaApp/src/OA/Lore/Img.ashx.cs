@@ -34,7 +34,9 @@ namespace RenlaTia.App.OA.Lore {
                 Graphics graphic = null;
                 MemoryStream ms = new MemoryStream();
                 try {
-                    var r = Lib.GetFields("RenlaTia_Lore", "File" + Convert.ToInt32(fid) + ",File" + Convert.ToInt32(fid) + "Type", "id = " + Convert.ToInt32(id));
+                    var rows = Web.Lib.GetTable("SELECT RenlaTia_Lore.File" + Convert.ToInt32(fid) + ",RenlaTia_Lore.File" + Convert.ToInt32(fid) + "Type FROM RenlaTia_Lore INNER JOIN RenlaTia_LoreKind ON RenlaTia_Lore.Kind = RenlaTia_LoreKind.Code WHERE RenlaTia_Lore.Id = " + Convert.ToInt32(id)
+                        + " AND (RenlaTia_Lore.Addresser = @p0 OR " + Web.Lib.MyRule("RenlaTia_Lore.Recipients", context.User.Identity.Name, 2) + " OR " + Web.Lib.MyRule("RenlaTia_LoreKind.RuleRead", context.User.Identity.Name, 1) + ")", context.User.Identity.Name).Select();
+                    var r = rows.Length > 0 ? rows[0] : null;
                     if (r != null && r[1].ToString().StartsWith("image/")) {
                         //载入原图片
                         originalImage = new Bitmap(new MemoryStream((byte[])r[0]));
@@ -88,7 +90,7 @@ namespace RenlaTia.App.OA.Lore {
                             }
                             context.Response.ClearContent();
                             context.Response.ContentType = r[1].ToString(); //"image/jpeg"
-                            context.Response.BinaryWrite(ms.GetBuffer());
+                            context.Response.BinaryWrite(ms.ToArray());
                         }
                     }
                 } catch (Exception e) {

@@ -21,8 +21,9 @@ namespace RenlaTia.App.OA.Lore
         [WebMethod]
         public static string GetDetail(string id)
         {
-            DataRow dr = Lib.GetFields("RenlaTia_Lore", "Subject,REPLACE(REPLACE(Body,'\r\n',''),'\"','\\\"') AS Body", "Id = " + int.Parse(id));
-            return "{\"subject\":\"" + dr["Subject"].ToString() + "\",\"body\":\"" + dr["Body"].ToString() + "\"}";
+            DataRow dr = Lib.GetFields("RenlaTia_Lore INNER JOIN RenlaTia_LoreKind ON RenlaTia_Lore.Kind = RenlaTia_LoreKind.Code", "RenlaTia_Lore.Subject,REPLACE(RenlaTia_Lore.Body,'\r\n','') AS Body", "RenlaTia_Lore.Censor = 1 AND RenlaTia_Lore.Id = " + int.Parse(id) + " AND " + Web.Lib.MyRule("RenlaTia_LoreKind.RuleRead", HttpContext.Current.User.Identity.Name, 1));
+            if (dr == null) return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
+            return "{\"subject\":\"" + Web.Lib.FmtJson(dr["Subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(dr["Body"].ToString()) + "\"}";
         }
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -45,7 +46,7 @@ namespace RenlaTia.App.OA.Lore
                 {
                     if (!string.IsNullOrEmpty(drv["File" + i + "Name"].ToString()))
                     {
-                        sb.Append((sb.Length == 0 ? "" : ",") + "{\"id\":\"" + drv["id"] + "\",\"fid\":" + i + ",\"fileName\":\"" + drv["File" + i + "Name"].ToString() + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt64(drv["File" + i + "Size"])) + "\"}");
+                        sb.Append((sb.Length == 0 ? "" : ",") + "{\"id\":\"" + drv["id"] + "\",\"fid\":" + i + ",\"fileName\":\"" + HttpUtility.JavaScriptStringEncode(drv["File" + i + "Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt64(drv["File" + i + "Size"])) + "\"}");
                     }
                 }
                 if(sb.Length > 0)
@@ -66,13 +67,14 @@ namespace RenlaTia.App.OA.Lore
             string fields = "RenlaTia_Lore.Id, RenlaTia_Lore.Subject, RenlaTia_Lore.Body, RenlaTia_Lore.AddresserText, SendTime, RenlaTia_Lore.File0Name, RenlaTia_Lore.File0Size,RenlaTia_Lore.File1Name,RenlaTia_Lore.File1Size,RenlaTia_Lore.File2Name,RenlaTia_Lore.File2Size,RenlaTia_Lore.File3Name,RenlaTia_Lore.File3Size,RenlaTia_Lore.File4Name,RenlaTia_Lore.File4Size,RenlaTia_Lore.File5Name,RenlaTia_Lore.File5Size,RenlaTia_Lore.File6Name,RenlaTia_Lore.File6Size,RenlaTia_Lore.File7Name,RenlaTia_Lore.File7Size,RenlaTia_Lore.File8Name,RenlaTia_Lore.File8Size,RenlaTia_Lore.File9Name,RenlaTia_Lore.File9Size";
             string where = "RenlaTia_Lore.Censor = 1 AND RenlaTia_Lore.Id = " + int.Parse(id) + " AND " + Web.Lib.MyRule("RenlaTia_LoreKind.RuleRead", HttpContext.Current.User.Identity.Name, 1);
             DataRow dr = Lib.GetFields(from, fields, where);
+            if (dr == null) return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
             //附件
             string files = "";
             for (int i = 0; i <= 9; i++)
             {
                 if (!string.IsNullOrEmpty(dr["File" + i + "Name"].ToString()))
                 {
-                    files += (files == "" ? "" : ",") + "{\"fileUrl\": \"/app/oa/lore/file.ashx?id="+ dr["id"] + "&fid="+ i + "\", \"fileName\": \"" + dr["File" + i + "Name"].ToString() + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(dr["File" + i + "Size"])) + "\"}";
+                    files += (files == "" ? "" : ",") + "{\"fileUrl\": \"/app/oa/lore/file.ashx?id="+ dr["id"] + "&fid="+ i + "\", \"fileName\": \"" + Web.Lib.FmtJson(dr["File" + i + "Name"].ToString()) + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(dr["File" + i + "Size"])) + "\"}";
                 }
             }
             string body = HttpContext.Current.Server.HtmlDecode(dr["Body"].ToString());

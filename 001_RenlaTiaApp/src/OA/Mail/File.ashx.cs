@@ -31,7 +31,7 @@ namespace RenlaTia.App.OA.Mail
                 id = fileId;
                 keyName = fileIndex;
                 string tableName = TableName;
-                string strSql = "SELECT File" + keyName + ",File" + keyName + "Name,File" + keyName + "Type FROM " + tableName + " WHERE id = " + id + " AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = '" + context.User.Identity.Name + "')";
+                string strSql = "SELECT File" + keyName + ",File" + keyName + "Name,File" + keyName + "Type FROM " + tableName + " WHERE id = " + id + " AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = '" + context.User.Identity.Name.Replace("'", "''") + "')";
                 SqlConnection conn = new SqlConnection(Lib.ConnRenlaTia);
                 SqlCommand cmd = new SqlCommand(strSql, conn);
                 try

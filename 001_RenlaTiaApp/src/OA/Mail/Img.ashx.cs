@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.SessionState;
@@ -34,7 +35,7 @@ namespace RenlaTia.App.OA.Mail {
                 Graphics graphic = null;
                 MemoryStream ms = new MemoryStream();
                 try {
-                    var r = Lib.GetFields("RenlaTia_Mail", "File" + Convert.ToInt32(fid) + ",File" + Convert.ToInt32(fid) + "Type", "id = " + Convert.ToInt32(id));
+                    var r = Web.Lib.GetTable("SELECT File" + Convert.ToInt32(fid) + ",File" + Convert.ToInt32(fid) + "Type FROM RenlaTia_Mail WHERE id = @p0 AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = @p1)", Convert.ToInt32(id), context.User.Identity.Name).Select().FirstOrDefault();
                     if (r != null && r[1].ToString().StartsWith("image/")) {
                         //载入原图片
                         originalImage = new Bitmap(new MemoryStream((byte[])r[0]));
@@ -88,7 +89,7 @@ namespace RenlaTia.App.OA.Mail {
                             }
                             context.Response.ClearContent();
                             context.Response.ContentType = r[1].ToString(); //"image/jpeg"
-                            context.Response.BinaryWrite(ms.GetBuffer());
+                            context.Response.BinaryWrite(ms.ToArray());
                         }
                     }
                 } catch (Exception e) {

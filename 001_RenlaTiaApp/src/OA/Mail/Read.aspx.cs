@@ -18,7 +18,7 @@ namespace RenlaTia.App.OA.Mail
 
         protected void SqlDataSource1_Init(object sender, EventArgs e)
         {
-            SqlDataSource1.SelectCommand += " AND (" + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " OR Addresser = '" + User.Identity.Name + "')";
+            SqlDataSource1.SelectCommand += " AND (" + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " OR Addresser = '" + User.Identity.Name.Replace("'", "''") + "')";
         }
 
         protected void FormView1_DataBound(object sender, EventArgs e)
@@ -46,14 +46,15 @@ namespace RenlaTia.App.OA.Mail
         {
             string table = "RenlaTia_MailSave";
             string fields = "Id, Subject, Body, AddresserText, SendTime, File0Name, File0Size,File1Name,File1Size,File2Name,File2Size,File3Name,File3Size,File4Name,File4Size,File5Name,File5Size,File6Name,File6Size,File7Name,File7Size,File8Name,File8Size,File9Name,File9Size";
-            string where = "Censor = 1 AND Id = '" + (id ?? "").Replace("'", "''") + "' AND (" + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " OR Addresser = '" + HttpContext.Current.User.Identity.Name + "')";
+            string where = "Censor = 1 AND Id = '" + (id ?? "").Replace("'", "''") + "' AND (" + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " OR Addresser = '" + HttpContext.Current.User.Identity.Name.Replace("'", "''") + "')";
             DataRow row = Lib.GetFields(table, fields, where);
+            if (row == null) return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
             string file = "";
             for (int i = 0; i <= 9; i++)
             {
                 if (!string.IsNullOrEmpty(row["File" + i + "Name"].ToString()))
                 {
-                    file += (file == "" ? "" : ",") + "{\"fileUrl\": \"/app/oa/mail/file.ashx?id=" + row["id"] + "&fid=" + i + "\", \"fileName\": \"" + HttpUtility.JavaScriptStringEncode(row["File" + i + "Name"].ToString()) + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(row["File" + i + "Size"])) + "\"}";
+                    file += (file == "" ? "" : ",") + "{\"fileUrl\": \"/app/oa/mail/readfile.ashx?id=" + row["id"] + "&fid=" + i + "\", \"fileName\": \"" + HttpUtility.JavaScriptStringEncode(row["File" + i + "Name"].ToString()) + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(row["File" + i + "Size"])) + "\"}";
                 }
             }
             string body = HttpContext.Current.Server.HtmlDecode(row["Body"].ToString());

@@ -29,13 +29,13 @@ namespace RenlaTia.App.OA.Mail
         protected void ddlStatus_Init(object sender, EventArgs e)
         {
             ddlStatus.Items.Add(new ListItem("全部", "true"));
-            ddlStatus.Items.Add(new ListItem("未读", "NOT ',' + ISNULL(RuleRead,'') + ',' LIKE '%," + User.Identity.Name + ",%'"));
-            ddlStatus.Items.Add(new ListItem("已读", "',' + ISNULL(RuleRead,'') + ',' LIKE '%," + User.Identity.Name + ",%'"));
+            ddlStatus.Items.Add(new ListItem("未读", "NOT ',' + ISNULL(RuleRead,'') + ',' LIKE '%," + User.Identity.Name.Replace("'", "''") + ",%'"));
+            ddlStatus.Items.Add(new ListItem("已读", "',' + ISNULL(RuleRead,'') + ',' LIKE '%," + User.Identity.Name.Replace("'", "''") + ",%'"));
         }
 
         protected void SqlDataSource1_Init(object sender, EventArgs e)
         {
-            SqlDataSource1.SelectCommand += " AND " + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " AND (',' + ISNULL(RuleList,'') + ',' NOT LIKE '%," + User.Identity.Name + ",%') ORDER BY SendTime Desc";
+            SqlDataSource1.SelectCommand += " AND " + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " AND (',' + ISNULL(RuleList,'') + ',' NOT LIKE '%," + User.Identity.Name.Replace("'", "''") + ",%') ORDER BY SendTime Desc";
         }
 
         protected void ddlPageSize_SelectedIndexChanged(object sender, EventArgs e)
@@ -110,7 +110,7 @@ namespace RenlaTia.App.OA.Mail
             date1 = (date1 ?? "").Replace("'", "''");
             date2 = (date2 ?? "").Replace("'", "''");
             search = (search ?? "").Replace("'", "''");
-            string sqlcmd = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Mail WHERE Censor = 1 AND DATEDIFF(day, '" + date1 + "', SendTime) >= 0 AND DATEDIFF(day, '" + date2 + "', SendTime) <= 0 AND Subject LIKE '%" + search + "%' AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " ORDER BY SendTime Desc";
+            string sqlcmd = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Mail WHERE Censor = 1 AND DATEDIFF(day, '" + date1 + "', SendTime) >= 0 AND DATEDIFF(day, '" + date2 + "', SendTime) <= 0 AND Subject LIKE '%" + search + "%' AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND NOT " + Web.Lib.MyRule("RuleList", HttpContext.Current.User.Identity.Name, 0) + " ORDER BY SendTime Desc";
             string data = Web.Lib.ToJson(Lib.GetTable(sqlcmd));
             return "{\"data\":" + data + ",\"error\":\"\"}";
         }

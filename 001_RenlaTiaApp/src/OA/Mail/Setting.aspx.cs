@@ -13,7 +13,7 @@ namespace RenlaTia.App.OA.Mail
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!IsPostBack && !Lib.IsExist("RenlaTia_MailSetting", "Owner = '" + User.Identity.Name + "'"))
+            if (!IsPostBack && !Lib.IsExist("RenlaTia_MailSetting", "Owner = '" + User.Identity.Name.Replace("'", "''") + "'"))
             {
                 FormView1.DefaultMode = FormViewMode.Insert;
             }

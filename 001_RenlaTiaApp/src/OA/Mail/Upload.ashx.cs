@@ -36,6 +36,7 @@ namespace RenlaTia.App.OA.Mail
                     if (!string.IsNullOrEmpty(id) && id != "null") id = int.Parse(id).ToString();
                     DataRow dat = null;
                     StringBuilder result = new StringBuilder();
+                    bool full = false;
                     // 使用 Request.Files.Count 来确定有多少文件每次上传
                     for (int i = 0; i < files.Count; i++)
                     {
@@ -44,7 +45,7 @@ namespace RenlaTia.App.OA.Mail
                         //文件超出最大限制
                         if (user["size"] != "" && postedFile.ContentLength > Convert.ToInt32(user["size"]) * 1048576)
                         {
-                            error += "\\n" + postedFile.FileName;
+                            error += "\\n" + Web.Lib.FmtJson(postedFile.FileName);
                             continue;
                         }
                         // 定义二进制数组，并将文件请求流读入到二进制数组中
@@ -54,17 +55,22 @@ namespace RenlaTia.App.OA.Mail
                         string sqlFileName = fileName.Replace("'", "''");
                         string sqlContentType = postedFile.ContentType.Replace("'", "''");
                         cmd.Parameters["@File"].Value = FileByteArray;
-                        if (id == "" || id == "null")
+                        if (string.IsNullOrEmpty(id) || id == "null")
                         {
                             cmd.CommandText = "INSERT INTO RenlaTia_Mail (Addresser,AddresserText,File0,File0Name,File0Type,File0Size) VALUES('" + user["user"].ToString().Replace("'", "''") + "','" + user["name"].ToString().Replace("'", "''") + "',@File,'" + sqlFileName + "','" + sqlContentType + "'," + postedFile.ContentLength + "); SELECT SCOPE_IDENTITY()";
                             id = cmd.ExecuteScalar().ToString();
-                            result.Append((result.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + fileName + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
+                            result.Append((result.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + Web.Lib.FmtJson(fileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
                         }
                         else
                         {
                             if (dat == null)
                             {
-                                dat = Lib.GetFields("RenlaTia_Mail", "File0Name,File1Name,File2Name,File3Name,File4Name,File5Name,File6Name,File7Name,File8Name,File9Name", "id = " + id);
+                                dat = Web.Lib.GetTable("SELECT File0Name,File1Name,File2Name,File3Name,File4Name,File5Name,File6Name,File7Name,File8Name,File9Name FROM RenlaTia_Mail WHERE id = @p0 AND Addresser = @p1 AND Censor = 0", Convert.ToInt32(id), context.User.Identity.Name).Select().FirstOrDefault();
+                                if (dat == null)
+                                {
+                                    context.Response.Write("{\"data\":[], \"error\":\"附件上传失败：该邮件不存在可能被删除！\"}");
+                                    return;
+                                }
                             }
                             int x = 0;
                             for (; x <= 9; x++)
@@ -74,12 +80,13 @@ namespace RenlaTia.App.OA.Mail
                                     cmd.CommandText = "UPDATE RenlaTia_Mail SET File" + x + " = @File,File" + x + "Name = '" + sqlFileName + "',File" + x + "Type = '" + sqlContentType + "',File" + x + "Size = '" + postedFile.ContentLength + "' WHERE id = " + id;
                                     cmd.ExecuteScalar();
                                     dat["File" + x + "Name"] = postedFile.FileName;        // 保存原始文件名
-                                    result.Append((result.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":" + x + ",\"fileName\":\"" + fileName + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
+                                    result.Append((result.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":" + x + ",\"fileName\":\"" + Web.Lib.FmtJson(fileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
                                     break;
                                 }
                             }
                             if (x == 10)
                             {
+                                full = true;
                                 break;
                             }
                         }
@@ -88,7 +95,7 @@ namespace RenlaTia.App.OA.Mail
                     {
                         error = "下列附件大小超出" + user["size"] + "M限制，上传失败！\\n" + error;
                     }
-                    else if (result.Length == 0)
+                    else if (result.Length == 0 || full)
                     {
                         error = "附件上传失败：最多只能上传10个附件！";
                     }

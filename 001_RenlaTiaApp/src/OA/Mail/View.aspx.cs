@@ -57,13 +57,13 @@ namespace RenlaTia.App.OA.Mail
 
         protected void SqlDataSource1_Init(object sender, EventArgs e)
         {
-            SqlDataSource1.SelectCommand += " AND (" + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " OR Addresser = '" + User.Identity.Name + "')";
+            SqlDataSource1.SelectCommand += " AND (" + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " OR Addresser = '" + User.Identity.Name.Replace("'", "''") + "')";
         }
 
         protected void TransmitMail_Click(object sender, ImageClickEventArgs e)
         {
             int oldid = int.Parse(FormView1.DataKey.Value.ToString());
-            ClientScript.RegisterClientScriptBlock(this.GetType(), "", "parent.addTab('TransmitMail" + oldid.ToString() + "','转发邮件：" + FormView1.DataKey.Values["Subject"].ToString() + "','OA/Mail/Post.aspx?mode=edit&id=" + Lib.CopyTo("RenlaTia_Mail", "RenlaTia_Mail", oldid, User.Identity.Name) + "','');", true);
+            ClientScript.RegisterClientScriptBlock(this.GetType(), "", "parent.addTab('TransmitMail" + oldid.ToString() + "','转发邮件：" + HttpUtility.JavaScriptStringEncode(FormView1.DataKey.Values["Subject"].ToString()) + "','OA/Mail/Post.aspx?mode=edit&id=" + Lib.CopyTo("RenlaTia_Mail", "RenlaTia_Mail", oldid, User.Identity.Name) + "','');", true);
         }
 
         protected void FormView1_DataBound(object sender, EventArgs e)
@@ -98,7 +98,7 @@ namespace RenlaTia.App.OA.Mail
             if (kind == "")
                 return flag;
             kind = kind.Replace("'", "''");
-            string sqlcmd = "INSERT INTO RenlaTia_File (Addresser,AddresserText,RuleManage,RuleModify,Subject,Kind,File0,File0Name,File0Type,File0Size) SELECT '" + User.Identity.Name + "','" + user_Name + "','" + User.Identity.Name + "','" + user_Name + "',Subject,'" + kind + "',File" + fid + ",File" + fid + "Name,File" + fid + "Type,File" + fid + "Size FROM RenlaTia_Mail WHERE Id = " + FormView1.DataKey["Id"].ToString();
+            string sqlcmd = "INSERT INTO RenlaTia_File (Addresser,AddresserText,RuleManage,RuleModify,Subject,Kind,File0,File0Name,File0Type,File0Size) SELECT '" + User.Identity.Name.Replace("'", "''") + "','" + user_Name.Replace("'", "''") + "','" + User.Identity.Name.Replace("'", "''") + "','" + user_Name.Replace("'", "''") + "',Subject,'" + kind + "',File" + fid + ",File" + fid + "Name,File" + fid + "Type,File" + fid + "Size FROM RenlaTia_Mail WHERE Id = " + FormView1.DataKey["Id"].ToString();
             SqlConnection conn = new SqlConnection(Lib.ConnRenlaTia);
             SqlCommand cmd = new SqlCommand(sqlcmd, conn);
             try
@@ -130,8 +130,9 @@ namespace RenlaTia.App.OA.Mail
         {
             string table = "RenlaTia_Mail";
             string fields = "Id, Subject, Body, AddresserText, SendTime, File0Name, File0Size,File1Name,File1Size,File2Name,File2Size,File3Name,File3Size,File4Name,File4Size,File5Name,File5Size,File6Name,File6Size,File7Name,File7Size,File8Name,File8Size,File9Name,File9Size";
-            string where = "Censor = 1 AND Id = '" + (id ?? "").Replace("'", "''") + "' AND (" + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " OR Addresser = '" + HttpContext.Current.User.Identity.Name + "')";
+            string where = "Censor = 1 AND Id = '" + (id ?? "").Replace("'", "''") + "' AND (" + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " OR Addresser = '" + HttpContext.Current.User.Identity.Name.Replace("'", "''") + "')";
             DataRow row = Lib.GetFields(table, fields, where);
+            if (row == null) return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
             string file = "";
             for (int i = 0; i <= 9; i++)
             {

@@ -88,7 +88,7 @@ namespace RenlaTia.App.OA.News {
                             }
                             context.Response.ClearContent();
                             context.Response.ContentType = r[1].ToString(); //"image/jpeg"
-                            context.Response.BinaryWrite(ms.GetBuffer());
+                            context.Response.BinaryWrite(ms.ToArray());
                         }
                     }
                 } catch (Exception e) {

@@ -32,7 +32,8 @@ namespace RenlaTia.App.OA.Lore.Adm
             // Both Max(Id) and the row query use the same manage filter, so the array covers every
             // Id that is read.
             SqlCommand SmMaxCommand = new SqlCommand("Select Max(Id) As count From " + tableName + " Where Code Like '" + Code + "%' AND " + Lib.MyRule("RuleManage", User.Identity.Name, 2), MyConn);
-            SqlCommand SmCommand = new SqlCommand("Select Id,ParentId,Code,Name,Comment,RuleRead,RuleWrite From " + tableName + " Where Code Like '" + Code + "%' AND " + Lib.MyRule("RuleManage", User.Identity.Name, 2) + " Order By OrderNo,Code", MyConn);
+            // A category whose parent the user may not manage is shown at the top level.
+            SqlCommand SmCommand = new SqlCommand("Select Id,CASE WHEN ParentId IN (Select Id From " + tableName + " Where Code Like '" + Code + "%' AND " + Lib.MyRule("RuleManage", User.Identity.Name, 2) + ") THEN ParentId ELSE 0 END AS ParentId,Code,Name,Comment,RuleRead,RuleWrite From " + tableName + " Where Code Like '" + Code + "%' AND " + Lib.MyRule("RuleManage", User.Identity.Name, 2) + " Order By OrderNo,Code", MyConn);
             try
             {
                 if (MyConn.State != ConnectionState.Open)

@@ -86,8 +86,10 @@ namespace RenlaTia.App.OA.Lore.Adm
                                 {
                                     canvas.Save(cvStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                                 }
-                                fileData = cvStream.GetBuffer();
+                                fileData = cvStream.ToArray();
+                                g.Dispose(); canvas.Dispose(); cvStream.Dispose();
                             }
+                            image.Dispose();
                         }
                         cmd.Parameters["@File"].Value = fileData;
                         cmd.Parameters["@Kind"].Value = kind ?? "";
@@ -96,9 +98,11 @@ namespace RenlaTia.App.OA.Lore.Adm
                         //id为空，新建记录
                         if (id == "" || id == "null")
                         {
-                            cmd.CommandText = "INSERT INTO RenlaTia_Lore (Kind,Addresser,AddresserText,File0,File0Name,File0Type,File0Size) VALUES(@Kind,'" + userData["user"].ToString() + "','" + userData["name"].ToString() + "',@File,@FileName,@FileType," + postedFile.ContentLength + "); SELECT SCOPE_IDENTITY()";
+                            cmd.CommandText = "INSERT INTO RenlaTia_Lore (Kind,Addresser,AddresserText,File0,File0Name,File0Type,File0Size) VALUES(@Kind,@Addresser,@AddresserText,@File,@FileName,@FileType," + fileData.Length + "); SELECT SCOPE_IDENTITY()";
+                            cmd.Parameters.AddWithValue("@Addresser", userData["user"]);
+                            cmd.Parameters.AddWithValue("@AddresserText", userData["name"]);
                             id = cmd.ExecuteScalar().ToString();
-                            sb.Append((sb.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + fileName + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
+                            sb.Append((sb.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + Web.Lib.FmtJson(fileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
                             continue;
                         }
                         //id存在，更新记录
@@ -112,10 +116,10 @@ namespace RenlaTia.App.OA.Lore.Adm
                         {
                             if (string.IsNullOrEmpty(drLore["File" + j + "Name"].ToString()))
                             {
-                                cmd.CommandText = "UPDATE RenlaTia_Lore SET Kind = @Kind,File" + j + " = @File,File" + j + "Name = @FileName,File" + j + "Type = @FileType,File" + j + "Size = '" + postedFile.ContentLength + "' WHERE id = " + id;
+                                cmd.CommandText = "UPDATE RenlaTia_Lore SET Kind = @Kind,File" + j + " = @File,File" + j + "Name = @FileName,File" + j + "Type = @FileType,File" + j + "Size = '" + fileData.Length + "' WHERE id = " + id;
                                 cmd.ExecuteScalar();
                                 drLore["File" + j + "Name"] = postedFile.FileName;
-                                sb.Append((sb.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":" + j + ",\"fileName\":\"" + fileName + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
+                                sb.Append((sb.Length == 0 ? "" : ",") + "{\"id\":\"" + id + "\",\"fid\":" + j + ",\"fileName\":\"" + Web.Lib.FmtJson(fileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(postedFile.ContentLength) + "\"}");
                                 break;
                             }
                         }
