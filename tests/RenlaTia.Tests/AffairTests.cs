@@ -220,6 +220,58 @@ namespace RenlaTia.Tests
             Assert.Contains(">" + subject + "w<", page);
         }
 
+        [Fact]
+        public void OthersCannotReachAnAffairOrACabinetFileTheyHaveNoPartIn()
+        {
+            var admin = new Site().SignIn();
+            Site.AddUser("affairother");
+            var other = new Site().SignIn("affairother", "pass123");
+            string subject = Unique(), id = NewAffair(subject);
+            Upload(admin, id, "a.png", Png);
+            Assert.Empty(other.Get(P + "Img.ashx?id=" + id + "&fid=0").Content.ReadAsByteArrayAsync().Result);
+            Assert.Equal("False", other.Method(P + "Post.aspx", "delFile", new { id, fid = "0" }));
+            Assert.Equal("False", other.Method(P + "work.aspx", "delFile", new { id, fid = "0" }));
+            var saved = Call(other, "work.aspx", "setData", new { id, index = "1", node = "00010001", nodeText = "n", team = "00010002", title = "t", subject = "x", memo = "{}", result = "同意", opinion = "", recipients = "affairother", recipientsText = "T" });
+            Assert.Equal("数据保存失败！", saved.GetProperty("error").GetString());
+            Assert.Equal("a.png|" + subject + "|admin", Site.Sql("SELECT file0name || '|' || subject || '|' || recipients FROM renlatia_affair WHERE id = " + id));
+
+            // admin's own cabinet file, in no kind the other user may read
+            string src = Site.Sql("WITH r AS (INSERT INTO renlatia_file (kind, addresser, file0, file0name, file0type, file0size) VALUES ('x', 'admin', '\\x616263', 'c.txt', 'text/plain', 3) RETURNING id) SELECT id FROM r");
+            Assert.Equal(0, Call(other, "work.aspx", "setAttach", new { id = "", srcId = src }).GetArrayLength());
+            Assert.Equal(0, Call(other, "Post.aspx", "setAttach", new { id = "", srcId = src }).GetArrayLength());
+            Site.Sql("DELETE FROM renlatia_file WHERE id = " + src);
+        }
+
+        [Fact]
+        public void AUserWithAnApostropheUploadsAndListsTheirAffairs()
+        {
+            Site.AddUser("o''neil"); // '' is one quote in both the SQLite and the PostgreSQL literal
+            Site.Sql("DELETE FROM renlatia_affair WHERE addresser = 'o''neil'");
+            var site = new Site().SignIn("o'neil", "pass123");
+            string id = Upload(site, "", "a.png", Png).GetProperty("data").GetProperty("id").GetString();
+            Assert.Equal("o'neil", Site.Sql("SELECT addresser FROM renlatia_affair WHERE id = " + id));
+            Assert.Equal(id, Call(site, "Post.aspx", "getData").GetProperty("data").GetProperty("id").GetString());
+            string subject = Unique();
+            NewAffair(subject, "o''neil");
+            Assert.Equal(subject, Call(site, "List.aspx", "getList", Dates(subject)).GetProperty("data")[0].GetProperty("subject").GetString());
+        }
+
+        [Fact]
+        public void QuotesInSubjectsFileNamesAndOpinionsKeepTheJsonValid()
+        {
+            var site = new Site().SignIn();
+            string subject = Unique() + "\"q\"", id = NewAffair(subject, comment: "{\"index\":0,\"result\":\"提交\"}");
+            Site.Sql("UPDATE renlatia_affair SET title = 'a\\b', file0name = 'say \"hi\".txt', file0size = 1 WHERE id = " + id);
+            var view = Call(site, "View.aspx", "getData", new { id }).GetProperty("data");
+            Assert.Equal(subject, view.GetProperty("subject").GetString());
+            Assert.Equal("a\\b", view.GetProperty("title").GetString());
+            Assert.Equal("say \"hi\".txt", view.GetProperty("file")[0].GetProperty("fileName").GetString());
+            Assert.Equal(subject, Call(site, "work.aspx", "getData", new { id }).GetProperty("data").GetProperty("subject").GetString());
+
+            Call(site, "work.aspx", "setData", new { id, index = "1", node = "00010001", nodeText = "部门审核", team = "00010002", title = "t", subject, memo = "{}", result = "同意", opinion = "他说\"好\"\\", recipients = "admin", recipientsText = "管理员" });
+            Assert.Equal("他说\"好\"\\", Call(site, "work.aspx", "getData", new { id }).GetProperty("data").GetProperty("comment")[1].GetProperty("opinion").GetString());
+        }
+
         static string Post(Site site, string path, ref string page, Dictionary<string, string> fields)
         {
             var r = site.PostBack(path, page, fields);

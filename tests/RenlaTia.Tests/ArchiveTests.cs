@@ -107,6 +107,21 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void DocumentIsSavedAndLoadedOnlyByThoseWithRightsOnIt()
+        {
+            Site.AddUser("archivebob");
+            Site.AddUser("archivecarl");
+            string kind = NewKind("R", "admin,archivecarl", "admin");
+            string id = new Site().SignIn().Method(Dir + "Post.aspx", "save", new { id = "", subject = "S", kind, body = "b" });
+            var bob = new Site().SignIn("archivebob", "pass123");
+            Assert.Equal("0", bob.Method(Dir + "Post.aspx", "save", new { id, subject = "X", kind, body = "x" }));
+            Assert.DoesNotContain("\"subject\"", bob.Method(Dir + "Post.aspx", "load", new { id }));
+            Assert.Equal("S|b|admin|false", Site.Sql("SELECT subject || '|' || body || '|' || addresser || '|' || censor FROM renlatia_archive WHERE id = " + id));
+            // One whom the kind lets read it loads it.
+            Assert.Contains("\"subject\":\"S\"", new Site().SignIn("archivecarl", "pass123").Method(Dir + "Post.aspx", "load", new { id }));
+        }
+
+        [Fact]
         public void ArchiveListsCopiesAndDeletesFilesOfAKind()
         {
             var site = new Site().SignIn();
@@ -137,7 +152,7 @@ namespace RenlaTia.Tests
             var site = new Site().SignIn();
             string kind = NewKind("M", "admin", ""), hidden = NewKind("H", "bob", "bob"), target = NewKind("W", "", "admin");
             string id = Upload(site, kind, "m.txt", new string('x', 1536));
-            Upload(site, hidden, "h.txt", "h");
+            string hid = Upload(site, hidden, "h.txt", "h");
 
             string kinds = site.Method(Dir + "View.aspx", "getKind");
             Assert.Contains("{\"code\":\"" + kind + "\",\"name\":\"　M\",\"total\":\"1\",\"write\":\"\"}", kinds);
@@ -148,6 +163,9 @@ namespace RenlaTia.Tests
             Assert.Contains("{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"m.txt\",\"fileSize\":\"1.5KB\",\"addresserText\":\"管理员\"", list);
             Assert.Equal("{\"data\":[],\"error\":\"\"}", site.Method(Dir + "View.aspx", "getList", new { kind = hidden, search = "" }));
 
+            // Nothing is copied from a kind the user may not read, nor into one he may not write.
+            Assert.Equal("0", site.Method(Dir + "View.aspx", "setAttach", new { kind = target, srcId = hid }));
+            Assert.Equal("0", site.Method(Dir + "View.aspx", "setAttach", new { kind, srcId = id }));
             Assert.Equal("1", site.Method(Dir + "View.aspx", "setAttach", new { kind = target, srcId = id + ", x" }));
             Assert.Equal("m.txt|1536|false", Site.Sql("SELECT file0name || '|' || file0size || '|' || censor FROM renlatia_archive WHERE kind = '" + target + "'"));
         }

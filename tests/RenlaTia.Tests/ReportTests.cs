@@ -91,6 +91,9 @@ namespace RenlaTia.Tests
             Site.Sql("UPDATE renlatia_report SET memo = memo || ',[\"2020-01-01 00:00:00\",\"carl\",\"C\",\"二\"]' WHERE id = " + id);
             site.Method(path, "setData", new { id, memo = "[\"改\"]", memo0 = memo });
             Assert.Equal("1|" + bob + "|T" + bob, Site.Sql("SELECT revertamount || '|' || rulewrite || '|' || rulewritetext FROM renlatia_report WHERE id = " + id));
+            // Another user's feedback is not his to rewrite.
+            site.Method(path, "setData", new { id, memo = "[\"三\"]", memo0 = "[\"2020-01-01 00:00:00\",\"carl\",\"C\",\"二\"]" });
+            Assert.EndsWith(",[\"2020-01-01 00:00:00\",\"carl\",\"C\",\"二\"]", Site.Sql("SELECT memo FROM renlatia_report WHERE id = " + id));
 
             var data = Data(site.Method(path, "getData", new { id }));
             Assert.Equal(subject + "|b|T" + "admin", data.GetProperty("subject").GetString() + "|" + data.GetProperty("body").GetString() + "|" + data.GetProperty("addresserText").GetString());
@@ -176,6 +179,17 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void ReceiveListsReportsForAUserWithAnApostropheInHisName()
+        {
+            string name = "o'neil" + Unique(), subject = Unique(), id = AddReport(subject, "admin", name.Replace("'", "''"));
+            Site.AddUser(name.Replace("'", "''"));
+            var site = new Site().SignIn(name, "pass123");
+            Assert.Contains("当前有1个待办表单", site.GetText(Dir + "Receive.aspx"));
+            Assert.Equal(id, Data(site.Method(Dir + "Receive.aspx", "getList", new { date1 = Today, date2 = Today, search = subject }))[0].GetProperty("id").GetString());
+            Assert.Equal(subject, Data(site.Method(Dir + "Report.aspx", "getList", new { timestamp = "" }))[0].GetProperty("Subject").GetString());
+        }
+
+        [Fact]
         public void FileServesAttachmentsToAddresserAndRecipientsOnly()
         {
             string bob = NewUser(), carl = NewUser(), id = AddReport(Unique(), "admin", bob);
@@ -185,7 +199,11 @@ namespace RenlaTia.Tests
             Assert.Equal("APPLICATION/OCTET-STREAM|%E8%AF%B4%E6%98%8E.txt|hi", r.Content.Headers.ContentType.MediaType + "|" + r.Content.Headers.ContentDisposition.FileName + "|" + r.Content.ReadAsStringAsync().Result);
             Assert.Equal("image/png", new Site().SignIn().Get("/app/oa/report/file.ashx?id=" + id + "&fid=3").Content.Headers.ContentType.MediaType);
             Assert.Equal("APPLICATION/OCTET-STREAM", site.Get("/app/oa/report/file.ashx?id=" + id + "&fid=3&down=1").Content.Headers.ContentType.MediaType);
-            Assert.Empty(new Site().SignIn(carl, "pass123").Get("/app/oa/report/file.ashx?id=" + id + "&fid=0").Content.ReadAsByteArrayAsync().Result);
+            var other = new Site().SignIn(carl, "pass123");
+            Assert.Empty(other.Get("/app/oa/report/file.ashx?id=" + id + "&fid=0").Content.ReadAsByteArrayAsync().Result);
+            // Nor do the pages' methods show the report to him.
+            Assert.Equal("{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}", other.Method(Dir + "Work.aspx", "getData", new { id }));
+            Assert.Equal("{\"error\":\"该信息不存在可能被删除！\"}", other.Method(Dir + "View.aspx", "load", new { id }));
         }
     }
 }

@@ -27,13 +27,14 @@ namespace RenlaTia.App.OA.Affair
             {
                 desktopInform = Convert.ToInt16(ConfigurationManager.AppSettings["DesktopAffair"]);
             }
+            SqlDataSource1.SelectParameters.Add("UserName", System.Web.HttpContext.Current.User.Identity.Name);
             if (desktopInform == 0)
             {
-                SqlDataSource1.SelectCommand += " AND ',' + ISNULL(RuleRead,'') + ',' NOT LIKE '%," + System.Web.HttpContext.Current.User.Identity.Name + ",%' AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " ORDER BY Id Desc";
+                SqlDataSource1.SelectCommand += " AND ',' + ISNULL(RuleRead,'') + ',' NOT LIKE '%,' + @UserName + ',%' AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " ORDER BY Id Desc";
             }
             else
             {
-                SqlDataSource1.SelectCommand += " AND ',' + ISNULL(RuleRead,'') + ',' NOT LIKE '%," + System.Web.HttpContext.Current.User.Identity.Name + ",%' AND (DATEADD(month," + desktopInform + ",RenlaTia_Affair.SendTime) >= getdate()) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " ORDER BY Id Desc";
+                SqlDataSource1.SelectCommand += " AND ',' + ISNULL(RuleRead,'') + ',' NOT LIKE '%,' + @UserName + ',%' AND (DATEADD(month," + desktopInform + ",RenlaTia_Affair.SendTime) >= getdate()) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " ORDER BY Id Desc";
             }
         }
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)

@@ -34,7 +34,8 @@ namespace RenlaTia.App.OA.Affair {
                 Graphics graphic = null;
                 MemoryStream ms = new MemoryStream();
                 try {
-                    var r = Lib.GetFields("RenlaTia_Affair", "File" + Convert.ToInt32(fid) + ",File" + Convert.ToInt32(fid) + "Type", "id = " + Convert.ToInt32(id));
+                    var t = Web.Lib.GetTable("SELECT File" + Convert.ToInt32(fid) + ",File" + Convert.ToInt32(fid) + "Type FROM RenlaTia_Affair WHERE id = @p0 AND (Addresser = @p1 OR " + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Comment LIKE '%\"clerk\":\"' + @p1 + '\"%')", Convert.ToInt32(id), context.User.Identity.Name);
+                    var r = t.Rows.Count > 0 ? t.Rows[0] : null;
                     if (r != null && r[1].ToString().StartsWith("image/")) {
                         //载入原图片
                         originalImage = new Bitmap(new MemoryStream((byte[])r[0]));
@@ -87,8 +88,8 @@ namespace RenlaTia.App.OA.Affair {
                                 newImage.Save(ms, ImageFormat.Jpeg);
                             }
                             context.Response.ClearContent();
-                            context.Response.ContentType = r[1].ToString(); //"image/jpeg"
-                            context.Response.BinaryWrite(ms.GetBuffer());
+                            context.Response.ContentType = jpegICIinfo != null ? r[1].ToString() : "image/jpeg";
+                            context.Response.BinaryWrite(ms.ToArray());
                         }
                     }
                 } catch (Exception e) {

@@ -130,8 +130,8 @@ namespace RenlaTia.App.OA.Affair
         [System.Web.Services.WebMethod]
         public static string getList(string date1, string date2, string search)
         {
-            string sql = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Affair WHERE Team <> '9999' AND Addresser = '" + System.Web.HttpContext.Current.User.Identity.Name + "' AND Censor = 1 AND DATEDIFF(day, '" + SqlText(date1) + "', SendTime) >= 0 AND DATEDIFF(day, '" + SqlText(date2) + "', SendTime) <= 0 AND Subject LIKE '%" + SqlText(search) + "%' ORDER BY SendTime Desc";
-            string json = Web.Lib.ToJson(Lib.GetTable(sql));
+            string sql = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Affair WHERE Team <> '9999' AND Addresser = @p0 AND Censor = 1 AND DATEDIFF(day, '" + SqlText(date1) + "', SendTime) >= 0 AND DATEDIFF(day, '" + SqlText(date2) + "', SendTime) <= 0 AND Subject LIKE '%" + SqlText(search) + "%' ORDER BY SendTime Desc";
+            string json = Web.Lib.ToJson(Web.Lib.GetTable(sql, System.Web.HttpContext.Current.User.Identity.Name));
             return "{\"data\":" + json + ",\"error\":\"\"}";
         }
 

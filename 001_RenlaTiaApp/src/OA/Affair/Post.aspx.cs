@@ -97,7 +97,7 @@ namespace RenlaTia.App.OA.Affair
                 handler = director[0];
                 handlerText = director[1];
             }
-            string json = "{\"clerk\":\"" + handler + "\",\"clerkText\":\"" + handlerText + "\"}";
+            string json = "{\"clerk\":\"" + Web.Lib.FmtJson(handler) + "\",\"clerkText\":\"" + Web.Lib.FmtJson(handlerText) + "\"}";
             return "{\"data\":" + json + ",\"error\":\"\"}";
         }
 
@@ -106,8 +106,9 @@ namespace RenlaTia.App.OA.Affair
         {
             string sTable = "RenlaTia_Affair";
             string sField = "TOP 1 Id, File0Name, File0Size,File1Name,File1Size,File2Name,File2Size,File3Name,File3Size,File4Name,File4Size,File5Name,File5Size,File6Name,File6Size,File7Name,File7Size,File8Name,File8Size,File9Name,File9Size";
-            string sWhere = "Subject Is Null AND Addresser = '" + System.Web.HttpContext.Current.User.Identity.Name + "'";
-            DataRow dr = Lib.GetFields(sTable, sField, sWhere);
+            string sWhere = "Subject Is Null AND Addresser = @p0";
+            DataTable dt = Web.Lib.GetTable("SELECT " + sField + " FROM " + sTable + " WHERE " + sWhere, System.Web.HttpContext.Current.User.Identity.Name);
+            DataRow dr = dt.Rows.Count > 0 ? dt.Rows[0] : null;
             if (dr != null)
             {
                 string sFile = "";
@@ -116,7 +117,7 @@ namespace RenlaTia.App.OA.Affair
                     if (!String.IsNullOrEmpty(dr["File" + i + "Name"].ToString()))
                     {
                         sFile += sFile == "" ? "" : ",";
-                        sFile += "{\"fileUrl\": \"/app/oa/affair/file.ashx?id=" + dr["id"] + "&fid=" + i + "\", \"fileName\": \"" + dr["File" + i + "Name"].ToString() + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(dr["File" + i + "Size"])) + "\"}";
+                        sFile += "{\"fileUrl\": \"/app/oa/affair/file.ashx?id=" + dr["id"] + "&fid=" + i + "\", \"fileName\": \"" + Web.Lib.FmtJson(dr["File" + i + "Name"].ToString()) + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(dr["File" + i + "Size"])) + "\"}";
                     }
                 }
                 string json = "{\"id\":\"" + dr["Id"].ToString() + "\",\"file\":[" + sFile + "]}";
@@ -149,7 +150,7 @@ namespace RenlaTia.App.OA.Affair
             string data = "";
             string error = "";
             Dictionary<string, string> user = (Dictionary<string, string>)System.Web.HttpContext.Current.Session["userData"];
-            string comment = "{\"index\":0,\"node\":\"" + kind + "\",\"nodeText\":\"" + nodeText + "\",\"clerk\":\"" + user["user"] + "\",\"clerkText\":\"" + user["name"] + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "\",\"result\":\"提交\",\"opinion\":\"\"}";
+            string comment = "{\"index\":0,\"node\":\"" + Web.Lib.FmtJson(kind) + "\",\"nodeText\":\"" + Web.Lib.FmtJson(nodeText) + "\",\"clerk\":\"" + Web.Lib.FmtJson(user["user"]) + "\",\"clerkText\":\"" + Web.Lib.FmtJson(user["name"]) + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "\",\"result\":\"提交\",\"opinion\":\"\"}";
             if (!string.IsNullOrEmpty(orderNo))
             {
                 //如果用户填写了期号，期号自增1
@@ -190,11 +191,11 @@ namespace RenlaTia.App.OA.Affair
         {
             string json = "";
             int i = 0;
-            DataTable dtSrc = Lib.GetTable("RenlaTia_File", "Id,File0,File0Name,File0Type,File0Size", "Id IN (" + IdList(srcId) + ")");
+            DataTable dtSrc = Web.Lib.GetTable("SELECT Id,File0,File0Name,File0Type,File0Size FROM RenlaTia_File WHERE Id IN (" + IdList(srcId) + ") AND (Addresser = @p0 OR Kind IN (SELECT Code FROM RenlaTia_FileKind WHERE RuleManage = @p0 OR " + Web.Lib.MyRule("RuleRead", System.Web.HttpContext.Current.User.Identity.Name, 0) + "))", System.Web.HttpContext.Current.User.Identity.Name);
             if (i < dtSrc.Rows.Count && id == "")
             {
                 //对空事务添加附件时
-                string sql = "INSERT INTO RenlaTia_Affair (Addresser,File0,File0Name,File0Type,File0Size) VALUES('" + System.Web.HttpContext.Current.User.Identity.Name + "',@File,@FileName,@FileType," + dtSrc.Rows[i]["File0Size"] + "); SELECT SCOPE_IDENTITY()";
+                string sql = "INSERT INTO RenlaTia_Affair (Addresser,File0,File0Name,File0Type,File0Size) VALUES(@Addresser,@File,@FileName,@FileType," + dtSrc.Rows[i]["File0Size"] + "); SELECT SCOPE_IDENTITY()";
                 SqlConnection conn = new SqlConnection(Lib.ConnRenlaTia);
                 SqlCommand cmd = new SqlCommand(sql, conn);
                 try
@@ -206,10 +207,11 @@ namespace RenlaTia.App.OA.Affair
                     cmd.CommandTimeout = 600;
                     cmd.Parameters.Add("@File", SqlDbType.Image);
                     cmd.Parameters["@File"].Value = dtSrc.Rows[i]["File0"];
+                    cmd.Parameters.AddWithValue("@Addresser", System.Web.HttpContext.Current.User.Identity.Name);
                     cmd.Parameters.AddWithValue("@FileName", dtSrc.Rows[i]["File0Name"]);
                     cmd.Parameters.AddWithValue("@FileType", dtSrc.Rows[i]["File0Type"]);
                     id = cmd.ExecuteScalar().ToString();
-                    json = "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + dtSrc.Rows[i]["File0Name"] + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(dtSrc.Rows[i]["File0Size"])) + "\"}";
+                    json = "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + Web.Lib.FmtJson(dtSrc.Rows[i]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(dtSrc.Rows[i]["File0Size"])) + "\"}";
                     i++;
                 }
                 catch (Exception)
@@ -249,11 +251,11 @@ namespace RenlaTia.App.OA.Affair
                             cmd.ExecuteScalar();
                             if (json == "")
                             {
-                                json = "{\"id\":\"" + id + "\",\"fid\":" + j + ",\"fileName\":\"" + dtSrc.Rows[i]["File0Name"] + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(dtSrc.Rows[i]["File0Size"])) + "\"}";
+                                json = "{\"id\":\"" + id + "\",\"fid\":" + j + ",\"fileName\":\"" + Web.Lib.FmtJson(dtSrc.Rows[i]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(dtSrc.Rows[i]["File0Size"])) + "\"}";
                             }
                             else
                             {
-                                json += ",{\"id\":\"" + id + "\",\"fid\":" + j + ",\"fileName\":\"" + dtSrc.Rows[i]["File0Name"] + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(dtSrc.Rows[i]["File0Size"])) + "\"}";
+                                json += ",{\"id\":\"" + id + "\",\"fid\":" + j + ",\"fileName\":\"" + Web.Lib.FmtJson(dtSrc.Rows[i]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(dtSrc.Rows[i]["File0Size"])) + "\"}";
                             }
                             i++;
                         }
@@ -283,7 +285,7 @@ namespace RenlaTia.App.OA.Affair
             {
                 return false;
             }
-            return Lib.SetField("RenlaTia_Affair", "File" + fileIndex + " = NULL, File" + fileIndex + "Name = NULL, File" + fileIndex + "Type = NULL, File" + fileIndex + "Size = 0", "Id = " + affairId);
+            return Web.Lib.GetTable("SELECT Id FROM RenlaTia_Affair WHERE Id = @p0 AND Addresser = @p1", affairId, System.Web.HttpContext.Current.User.Identity.Name).Rows.Count > 0 && Lib.SetField("RenlaTia_Affair", "File" + fileIndex + " = NULL, File" + fileIndex + "Name = NULL, File" + fileIndex + "Type = NULL, File" + fileIndex + "Size = 0", "Id = " + affairId);
         }
         #endregion
 

@@ -25,7 +25,10 @@ namespace RenlaTia.App.OA.Affair {
                         newImage.Save(ms, ImageFormat.Png);
                         context.Response.ClearContent();
                         context.Response.ContentType = "image/x-png";
-                        context.Response.BinaryWrite(ms.GetBuffer());
+                        context.Response.BinaryWrite(ms.ToArray());
+                        ms.Dispose();
+                        newImage.Dispose();
+                        originalImage.Dispose();
                     } else {
                         context.Response.Clear();
                         context.Response.Buffer = true;

@@ -40,6 +40,8 @@ namespace RenlaTia.App.OA.Affair
                     }
                     string error = "";
                     Dictionary<string, string> user = (Dictionary<string, string>)context.Session["userData"];
+                    cmd.Parameters.AddWithValue("@Addresser", user["user"].ToString());
+                    cmd.Parameters.AddWithValue("@AddresserText", user["name"].ToString());
                     string id = context.Request.Form["id"];
                     DataRow dr = null;  //更新所用
                     StringBuilder sFile = new StringBuilder();
@@ -48,7 +50,7 @@ namespace RenlaTia.App.OA.Affair
                         HttpPostedFile inputFile = context.Request.Files[i];
                         if (user["size"] != "" && inputFile.ContentLength > Convert.ToInt32(user["size"]) * 1024 * 1024)
                         {
-                            error += "\\n" + inputFile.FileName;
+                            error += "\\n" + Web.Lib.FmtJson(inputFile.FileName);
                             continue;
                         }
                         byte[] fileData = new byte[inputFile.ContentLength];
@@ -60,10 +62,10 @@ namespace RenlaTia.App.OA.Affair
                         if (id == "" || id == "null")
                         {
                             //首次添加附件时
-                            cmd.CommandText = "INSERT INTO RenlaTia_Affair (Addresser,AddresserText,File0,File0Name,File0Type,File0Size) VALUES('" + user["user"].ToString() + "','" + user["name"].ToString() + "',@File,@FileName,@FileType," + inputFile.ContentLength + "); SELECT SCOPE_IDENTITY()";
+                            cmd.CommandText = "INSERT INTO RenlaTia_Affair (Addresser,AddresserText,File0,File0Name,File0Type,File0Size) VALUES(@Addresser,@AddresserText,@File,@FileName,@FileType," + inputFile.ContentLength + "); SELECT SCOPE_IDENTITY()";
                             id = cmd.ExecuteScalar().ToString();
                             if (sFile.Length > 0) sFile.Append(",");
-                            sFile.AppendFormat("{{\"fileUrl\": \"/app/oa/affair/file.ashx?id={0}&fid={1}\",\"fileName\":\"{2}\",\"fileSize\":\"{3}\"}}", id, "0", fileName, Web.Lib.MaxUnit(inputFile.ContentLength));
+                            sFile.AppendFormat("{{\"fileUrl\": \"/app/oa/affair/file.ashx?id={0}&fid={1}\",\"fileName\":\"{2}\",\"fileSize\":\"{3}\"}}", id, "0", Web.Lib.FmtJson(fileName), Web.Lib.MaxUnit(inputFile.ContentLength));
                         }
                         else
                         {
@@ -81,7 +83,7 @@ namespace RenlaTia.App.OA.Affair
                                     cmd.ExecuteScalar();
                                     dr["File" + j + "Name"] = inputFile.FileName;
                                     if (sFile.Length > 0) sFile.Append(",");
-                                    sFile.AppendFormat("{{\"fileUrl\": \"/app/oa/affair/file.ashx?id={0}&fid={1}\",\"fileName\":\"{2}\",\"fileSize\":\"{3}\"}}", id, j.ToString(), fileName, Web.Lib.MaxUnit(inputFile.ContentLength));
+                                    sFile.AppendFormat("{{\"fileUrl\": \"/app/oa/affair/file.ashx?id={0}&fid={1}\",\"fileName\":\"{2}\",\"fileSize\":\"{3}\"}}", id, j.ToString(), Web.Lib.FmtJson(fileName), Web.Lib.MaxUnit(inputFile.ContentLength));
                                     break;
                                 }
                             }

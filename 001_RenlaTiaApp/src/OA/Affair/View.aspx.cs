@@ -40,10 +40,10 @@ namespace RenlaTia.App.OA.Affair
                     if (!String.IsNullOrEmpty(dr["File" + i + "Name"].ToString()))
                     {
                         sFile += sFile == "" ? "" : ",";
-                        sFile += "{\"fileUrl\": \"/app/oa/affair/file.ashx?id=" + dr["id"] + "&fid=" + i + "\", \"fileName\": \"" + dr["File" + i + "Name"].ToString() + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(dr["File" + i + "Size"])) + "\"}";
+                        sFile += "{\"fileUrl\": \"/app/oa/affair/file.ashx?id=" + dr["id"] + "&fid=" + i + "\", \"fileName\": \"" + Web.Lib.FmtJson(dr["File" + i + "Name"].ToString()) + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(dr["File" + i + "Size"])) + "\"}";
                     }
                 }
-                string json = "{\"id\":\"" + dr["Id"].ToString() + "\",\"orderNo\":\"" + dr["OrderNo"].ToString() + "\",\"title\":\"" + dr["Title"].ToString() + "\",\"team\":\"" + dr["Team"].ToString() + "\",\"subject\":\"" + dr["Subject"].ToString() + "\",\"body\":\"" + Web.Lib.FmtJson(dr["Body"].ToString()) + "\",\"memo\":" + dr["Memo"].ToString() + ",\"comment\":[" + dr["Comment"].ToString() + "],\"file\":[" + sFile + "],\"addresserText\":\"" + dr["addresserText"].ToString() + "\",\"sendTime\":\"" + dr["sendTime"].ToString() + "\",\"print\":\"" + DateTime.Now.ToString("f") + " 第" + dr["revertAmount"].ToString() + "次打印\"}";
+                string json = "{\"id\":\"" + dr["Id"].ToString() + "\",\"orderNo\":\"" + Web.Lib.FmtJson(dr["OrderNo"].ToString()) + "\",\"title\":\"" + Web.Lib.FmtJson(dr["Title"].ToString()) + "\",\"team\":\"" + Web.Lib.FmtJson(dr["Team"].ToString()) + "\",\"subject\":\"" + Web.Lib.FmtJson(dr["Subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(dr["Body"].ToString()) + "\",\"memo\":" + dr["Memo"].ToString() + ",\"comment\":[" + dr["Comment"].ToString() + "],\"file\":[" + sFile + "],\"addresserText\":\"" + Web.Lib.FmtJson(dr["addresserText"].ToString()) + "\",\"sendTime\":\"" + dr["sendTime"].ToString() + "\",\"print\":\"" + DateTime.Now.ToString("f") + " 第" + dr["revertAmount"].ToString() + "次打印\"}";
                 return "{\"data\":" + json + ",\"error\":\"\"}";
             }
             else

@@ -64,7 +64,7 @@ namespace RenlaTia.App.OA.Affair
                 clerk = t[0]; notes = t[1];
             }
 
-            string _data = "{\"clerk\":\"" + clerk + "\",\"clerkText\":\"" + notes + "\"}";
+            string _data = "{\"clerk\":\"" + Web.Lib.FmtJson(clerk) + "\",\"clerkText\":\"" + Web.Lib.FmtJson(notes) + "\"}";
 
             return "{\"data\":" + _data + ",\"error\":\"\"}";
         }
@@ -84,20 +84,20 @@ namespace RenlaTia.App.OA.Affair
                     string _fileName = row["File" + i + "Name"].ToString();
                     if (!string.IsNullOrEmpty(_fileName))
                     {
-                        fl = fl + (fl == "" ? "" : ",") + "{\"fileUrl\": \"/app/oa/affair/file.ashx?id=" + row["id"] + "&fid=" + i + "\", \"fileName\": \"" + _fileName + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(row["File" + i + "Size"])) + "\"}";
+                        fl = fl + (fl == "" ? "" : ",") + "{\"fileUrl\": \"/app/oa/affair/file.ashx?id=" + row["id"] + "&fid=" + i + "\", \"fileName\": \"" + Web.Lib.FmtJson(_fileName) + "\", \"fileSize\": \"" + Web.Lib.MaxUnit(Convert.ToInt32(row["File" + i + "Size"])) + "\"}";
                     }
                 }
 
                 string _data = "{\"id\":\"" + row["Id"].ToString() +
-                    "\",\"kind\":\"" + row["Kind"].ToString() +
-                    "\",\"team\":\"" + row["Team"].ToString() +
-                    "\",\"title\":\"" + row["Title"].ToString() +
-                    "\",\"subject\":\"" + row["Subject"].ToString() +
+                    "\",\"kind\":\"" + Web.Lib.FmtJson(row["Kind"].ToString()) +
+                    "\",\"team\":\"" + Web.Lib.FmtJson(row["Team"].ToString()) +
+                    "\",\"title\":\"" + Web.Lib.FmtJson(row["Title"].ToString()) +
+                    "\",\"subject\":\"" + Web.Lib.FmtJson(row["Subject"].ToString()) +
                     "\",\"body\":\"" + Web.Lib.FmtJson(row["Body"].ToString()) +
                     "\",\"memo\":" + row["Memo"].ToString() +
                     ",\"comment\":[" + row["Comment"].ToString() +
                     "],\"file\":[" + fl +
-                    "],\"addresserText\":\"" + row["AddresserText"].ToString() +
+                    "],\"addresserText\":\"" + Web.Lib.FmtJson(row["AddresserText"].ToString()) +
                     "\",\"sendTime\":\"" + row["sendTime"].ToString() + "\"}";
 
                 return "{\"data\":" + _data + ",\"error\":\"\"}";
@@ -116,11 +116,11 @@ namespace RenlaTia.App.OA.Affair
 
             Dictionary<string, string> arr = (Dictionary<string, string>)HttpContext.Current.Session["userData"];
 
-            string comment = "{\"index\":\"" + index + "\",\"node\":\"" + node + "\",\"nodeText\":\"" + nodeText + "\",\"clerk\":\"" + arr["user"] + "\",\"clerkText\":\"" + arr["name"] + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "\",\"result\":\"" + result + "\",\"opinion\":\"" + opinion + "\"}";
+            string comment = "{\"index\":\"" + Web.Lib.FmtJson(index) + "\",\"node\":\"" + Web.Lib.FmtJson(node) + "\",\"nodeText\":\"" + Web.Lib.FmtJson(nodeText) + "\",\"clerk\":\"" + Web.Lib.FmtJson(arr["user"]) + "\",\"clerkText\":\"" + Web.Lib.FmtJson(arr["name"]) + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "\",\"result\":\"" + Web.Lib.FmtJson(result) + "\",\"opinion\":\"" + Web.Lib.FmtJson(opinion) + "\"}";
 
             string where = "id = '" + SqlText(id) + "'";//确定主键
 
-            bool bo = Lib.SetField("RenlaTia_Affair", "team = '" + SqlText(team) + "', title = '" + SqlText(title) + "', subject = '" + SqlText(subject) + "', memo = '" + SqlText(memo) + "', comment = (CASE WHEN comment IS NULL THEN '' ELSE comment + ',' END) + '" + SqlText(comment) + "', recipients = '" + SqlText(recipients) + "', recipientsText = '" + SqlText(recipientsText) + "', RevertTime = getdate()", where);
+            bool bo = Web.Lib.GetTable("SELECT Id FROM RenlaTia_Affair WHERE Id = @p0 AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0), id).Rows.Count > 0 && Lib.SetField("RenlaTia_Affair", "team = '" + SqlText(team) + "', title = '" + SqlText(title) + "', subject = '" + SqlText(subject) + "', memo = '" + SqlText(memo) + "', comment = (CASE WHEN comment IS NULL THEN '' ELSE comment + ',' END) + '" + SqlText(comment) + "', recipients = '" + SqlText(recipients) + "', recipientsText = '" + SqlText(recipientsText) + "', RevertTime = getdate()", where);
 
             if (bo)
             {
@@ -140,7 +140,7 @@ namespace RenlaTia.App.OA.Affair
             string _data = "";
             int fid = 0;
 
-            DataTable tabAttach = Lib.GetTable("RenlaTia_File", "Id,File0,File0Name,File0Type,File0Size", "Id IN (" + SqlIds(srcId) + ")");
+            DataTable tabAttach = Web.Lib.GetTable("SELECT Id,File0,File0Name,File0Type,File0Size FROM RenlaTia_File WHERE Id IN (" + SqlIds(srcId) + ") AND (Addresser = @p0 OR Kind IN (SELECT Code FROM RenlaTia_FileKind WHERE RuleManage = @p0 OR " + Web.Lib.MyRule("RuleRead", HttpContext.Current.User.Identity.Name, 0) + "))", HttpContext.Current.User.Identity.Name);
 
             if (fid < tabAttach.Rows.Count && id == "")//首项文件 且 Id 为空
             {
@@ -164,7 +164,7 @@ namespace RenlaTia.App.OA.Affair
                     set.Parameters.AddWithValue("@FileSize", tabAttach.Rows[fid]["File0Size"]);
 
                     id = set.ExecuteScalar().ToString();
-                    _data = "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + tabAttach.Rows[fid]["File0Name"] + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
+                    _data = "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[fid]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
                     fid++;
                 }
                 catch (Exception)
@@ -213,11 +213,11 @@ namespace RenlaTia.App.OA.Affair
 
                             if (_data == "")
                             {
-                                _data = "{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + tabAttach.Rows[fid]["File0Name"] + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
+                                _data = "{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[fid]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
                             }
                             else
                             {
-                                _data += ",{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + tabAttach.Rows[fid]["File0Name"] + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
+                                _data += ",{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[fid]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
                             }
 
                             fid++;
@@ -249,7 +249,7 @@ namespace RenlaTia.App.OA.Affair
             }
 
             string where = "Id = '" + SqlText(id) + "'";
-            bool bo = Lib.SetField("RenlaTia_Affair", "File" + index + " = NULL, File" + index + "Name = NULL, File" + index + "Type = NULL, File" + index + "Size = 0", where);
+            bool bo = Web.Lib.GetTable("SELECT Id FROM RenlaTia_Affair WHERE Id = @p0 AND (Addresser = @p1 OR " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + ")", new object[] { id, HttpContext.Current.User.Identity.Name }).Rows.Count > 0 && Lib.SetField("RenlaTia_Affair", "File" + index + " = NULL, File" + index + "Name = NULL, File" + index + "Type = NULL, File" + index + "Size = 0", where);
 
             if (bo)
             {

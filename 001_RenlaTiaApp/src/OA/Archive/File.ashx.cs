@@ -31,16 +31,19 @@ namespace RenlaTia.App.OA.Archive
                     {
                         string FileName = dr["File0Name"].ToString();
                         string FileType = dr["File0Type"].ToString();
+                        string Disposition = "attachment";
                         if (objDown == null && (FileType.StartsWith("image/") || FileType == "application/msword" || FileType == "application/vnd.ms-excel" || FileType == "application/vnd.ms-powerpoint" || FileType == "application/vnd.openxmlformats-officedocument.wordprocessingml.document" || FileType == "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" || FileType == "application/vnd.openxmlformats-officedocument.presentationml.presentation"))
                         {
                             context.Response.ContentType = FileType;
+                            Disposition = "inline";
                         }
                         else
                         {
                             context.Response.ContentType = "APPLICATION/OCTET-STREAM";
                         }
-                        context.Response.AddHeader("content-disposition", "attachment;filename=\"" + Web.Lib.ToHexString(FileName) + "\"");
+                        context.Response.AddHeader("content-disposition", Disposition + ";filename=\"" + Web.Lib.ToHexString(FileName) + "\"");
                         context.Response.BinaryWrite((byte[])dr["File0"]);
+                        Lib.MyView("RenlaTia_Archive", int.Parse(objId.ToString()), context.User.Identity.Name);
                     }
                     dr.Close();
                     dr.Dispose();
@@ -52,7 +55,6 @@ namespace RenlaTia.App.OA.Archive
                 }
                 finally
                 {
-                    Lib.MyView("RenlaTia_Archive", int.Parse(objId.ToString()), context.User.Identity.Name);
                     cmd.Dispose();
                     conn.Close();
                     conn.Dispose();

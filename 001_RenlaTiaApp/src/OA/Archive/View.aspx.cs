@@ -202,7 +202,10 @@ namespace RenlaTia.App.OA.Archive
             string name = userData["name"].ToString();
 
             string ids = String.Join(",", (srcId ?? "").Split(',').Select(s => s.Trim()).Where(s => { int n; return int.TryParse(s, out n); }).ToArray());
-            DataTable dt = Lib.GetTable("RenlaTia_Archive", "Id,File0,File0Name,File0Type,File0Size", "Id IN (" + ids + ")");
+            //源文件须可读（同 getList），目标分类须可写（同 getKind）
+            string rule = "(" + Web.Lib.MyRule("RenlaTia_ArchiveKind.RuleRead", user, 0) + " OR " + Web.Lib.MyRule("RenlaTia_ArchiveKind.RuleWrite", user, 0) + ")";
+            DataTable dt = Web.Lib.GetTable("SELECT RenlaTia_Archive.Id,File0,File0Name,File0Type,File0Size FROM RenlaTia_Archive INNER JOIN RenlaTia_ArchiveKind ON RenlaTia_Archive.Kind = RenlaTia_ArchiveKind.Code WHERE RenlaTia_Archive.Id IN (" + ids + ") AND " + rule +
+                " AND EXISTS (SELECT k.Code FROM RenlaTia_ArchiveKind k WHERE k.Code = @p0 AND " + Web.Lib.MyRule("k.RuleWrite", user, 0) + ")", kind ?? "");
 
             foreach (DataRow row in dt.Rows)
             {

@@ -34,6 +34,7 @@ namespace RenlaTia.App.OA.Report
                     {
                         string FileName = reader["File" + Fid.ToString() + "Name"].ToString();
                         string FileType = reader["File" + Fid.ToString() + "Type"].ToString();
+                        string Disposition = "attachment";
                         if (Down == null && (FileType.StartsWith("image/")
                                || FileType == "application/msword"
                                || FileType == "application/vnd.ms-excel"
@@ -43,12 +44,13 @@ namespace RenlaTia.App.OA.Report
                                || FileType == "application/vnd.openxmlformats-officedocument.presentationml.presentation"))
                         {
                             context.Response.ContentType = FileType;
+                            Disposition = "inline";
                         }
                         else
                         {
                             context.Response.ContentType = "APPLICATION/OCTET-STREAM";
                         }
-                        context.Response.AddHeader("content-disposition", "attachment;filename=\"" + Lib.ToHexString(FileName) + "\"");
+                        context.Response.AddHeader("content-disposition", Disposition + ";filename=\"" + Lib.ToHexString(FileName) + "\"");
                         context.Response.BinaryWrite((Byte[])reader["File" + Fid.ToString()]);//二进制流 
                     }
                     reader.Close();

@@ -28,7 +28,8 @@ namespace RenlaTia.App.OA.Report
 
         protected void SqlDataSource1_Init(object sender, EventArgs e)
         {
-            SqlDataSource1.SelectCommand += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + User.Identity.Name + ",%') ORDER BY Id Desc";
+            SqlDataSource1.SelectCommand += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @User + ',%') ORDER BY Id Desc";
+            SqlDataSource1.SelectParameters.Add("User", User.Identity.Name);
         }
 
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
@@ -77,8 +78,8 @@ namespace RenlaTia.App.OA.Report
         [WebMethod]
         public static string getList(string date1, string date2, string search)
         {
-            string sql = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Report WHERE DATEDIFF(day, '" + SqlText(date1) + "', SendTime) >= 0 AND DATEDIFF(day, '" + SqlText(date2) + "', SendTime) <= 0 AND Subject LIKE '%" + SqlText(search) + "%' AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND ',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + HttpContext.Current.User.Identity.Name + ",%' ORDER BY SendTime Desc";
-            string data = Web.Lib.ToJson(Lib.GetTable(sql));
+            string sql = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Report WHERE DATEDIFF(day, '" + SqlText(date1) + "', SendTime) >= 0 AND DATEDIFF(day, '" + SqlText(date2) + "', SendTime) <= 0 AND Subject LIKE '%" + SqlText(search) + "%' AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND ',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @p0 + ',%' ORDER BY SendTime Desc";
+            string data = Web.Lib.ToJson(Web.Lib.GetTable(sql, HttpContext.Current.User.Identity.Name));
             return "{\"data\":" + data + ",\"error\":\"\"}";
         }
 

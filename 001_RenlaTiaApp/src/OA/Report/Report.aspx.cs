@@ -36,14 +36,14 @@ namespace RenlaTia.App.OA.Report
             }
             if (month == 0)
             {
-                sql += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + HttpContext.Current.User.Identity.Name + ",%') ORDER BY Id Desc";
+                sql += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @p0 + ',%') ORDER BY Id Desc";
             }
             else
             {
-                sql += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + HttpContext.Current.User.Identity.Name + ",%') ORDER BY Id Desc";
+                sql += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @p0 + ',%') ORDER BY Id Desc";
             }
 
-            string data = Web.Lib.ToJson(Lib.GetTable(sql));
+            string data = Web.Lib.ToJson(Web.Lib.GetTable(sql, HttpContext.Current.User.Identity.Name));
             return "{\"data\":" + data + ",\"error\":\"\"}";
         }
 

@@ -24,6 +24,7 @@ namespace RenlaTia.App.OA.Report
 
         protected void SqlDataSource1_Init(object sender, EventArgs e)
         {
+            SqlDataSource1.SelectParameters.Add("User", this.Page.User.Identity.Name);
             int month = 0;
             if (System.Configuration.ConfigurationManager.AppSettings["DesktopReport"] != null)
             {
@@ -31,11 +32,11 @@ namespace RenlaTia.App.OA.Report
             }
             if (month == 0)
             {
-                SqlDataSource1.SelectCommand += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + this.Page.User.Identity.Name + ",%') ORDER BY Id Desc"; ;
+                SqlDataSource1.SelectCommand += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @User + ',%') ORDER BY Id Desc"; ;
             }
             else
             {
-                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%," + this.Page.User.Identity.Name + ",%') ORDER BY Id Desc"; ;
+                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @User + ',%') ORDER BY Id Desc"; ;
             }
         }
 

@@ -28,27 +28,31 @@ namespace RenlaTia.App.OA.Report
             Dictionary<string, string> userData = (Dictionary<string, string>)HttpContext.Current.Session["userData"];
             if (string.IsNullOrEmpty(id))
             {
-                return Lib.INS("RenlaTia_File", "Subject,Team,Kind,Body,BodySize,Addresser,AddresserText,SendTime", "'"+SqlText(subject)+"','xls','"+SqlText(kind)+"','"+SqlText(body)+"',"+body.Length+",'"+userData["user"].ToString()+"','"+userData["name"].ToString()+"',getdate()");
+                return Lib.INS("RenlaTia_File", "Subject,Team,Kind,Body,BodySize,Addresser,AddresserText,SendTime", "'"+SqlText(subject)+"','xls','"+SqlText(kind)+"','"+SqlText(body)+"',"+body.Length+",'"+SqlText(userData["user"].ToString())+"','"+SqlText(userData["name"].ToString())+"',getdate()");
             }
             else
             {
-                return Lib.UPD("RenlaTia_File", "Subject = '"+SqlText(subject)+"',Kind = '"+SqlText(kind)+"',Body = '"+SqlText(body)+"',BodySize = "+body.Length+",Addresser = '"+userData["user"].ToString()+"',AddresserText = '"+userData["name"].ToString()+"',SendTime = getdate()", "Id = '" + SqlText(id) + "'");
+                return Lib.UPD("RenlaTia_File", "Subject = '"+SqlText(subject)+"',Kind = '"+SqlText(kind)+"',Body = '"+SqlText(body)+"',BodySize = "+body.Length+",Addresser = '"+SqlText(userData["user"].ToString())+"',AddresserText = '"+SqlText(userData["name"].ToString())+"',SendTime = getdate()", "Id = '" + SqlText(id) + "' AND " + FileRule("RuleWrite"));
             }
         }
 
         [WebMethod]
         public static string load(string id)
         {
-            DataRow man = Lib.GetFields("RenlaTia_Report", "Subject,Comment,Memo", "Id = '"+SqlText(id)+"'");
-            Lib.UPD("RenlaTia_File", "Censor = 1", "Id = '" + SqlText(id) + "'");
+            DataRow man = Lib.GetFields("RenlaTia_Report", "Subject,Comment,Memo", "Id = '"+SqlText(id)+"' AND " + ReportRule());
+            if (man == null)
+            {
+                return "{\"error\":\"该信息不存在可能被删除！\"}";
+            }
+            Lib.UPD("RenlaTia_File", "Censor = 1", "Id = '" + SqlText(id) + "' AND " + FileRule("RuleRead"));
             string msg = string.IsNullOrEmpty(man["Comment"].ToString()) ? man["Memo"].ToString() : man["Comment"].ToString() + "," + man["Memo"].ToString();
-            return "{\"subject\":\"" + man["Subject"] + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"body\":\"[" + Web.Lib.FmtJson(msg) + "]\"}";
+            return "{\"subject\":\"" + Web.Lib.FmtJson(man["Subject"].ToString()) + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"body\":\"[" + Web.Lib.FmtJson(msg) + "]\"}";
         }
 
         [WebMethod]
         public static Int32 unlock(string id)
         {
-            return Lib.UPD("RenlaTia_File", "Censor = 0", "Id = '" + SqlText(id) + "'");
+            return Lib.UPD("RenlaTia_File", "Censor = 0", "Id = '" + SqlText(id) + "' AND " + FileRule("RuleRead"));
         }
 
         /// <summary>
@@ -60,7 +64,7 @@ namespace RenlaTia.App.OA.Report
         public static string getData(string id)
         {
             //读取数据
-            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, comment, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "'");
+            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, comment, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "' AND " + ReportRule());
             if (man != null)
             {
                 string msg = "";
@@ -86,7 +90,7 @@ namespace RenlaTia.App.OA.Report
                 }
                 string body = string.IsNullOrEmpty(man["comment"].ToString()) ? msg : man["comment"].ToString() + (string.IsNullOrEmpty(msg) ? "" : ",") + msg;
 
-                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":[" + body + "],\"addresserText\":\"" + man["addresserText"].ToString() + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\"}";
+                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":[" + body + "],\"addresserText\":\"" + Web.Lib.FmtJson(man["addresserText"].ToString()) + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\"}";
                 return "{\"data\":" + data + ",\"error\":\"\"}";
             }
             return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
@@ -107,6 +111,24 @@ namespace RenlaTia.App.OA.Report
         private static string SqlText(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// 表单权限条件（同 File.ashx）：发文人或接收人
+        /// </summary>
+        private static string ReportRule()
+        {
+            string user = HttpContext.Current.User.Identity.Name;
+            return "(Addresser = '" + SqlText(user) + "' OR " + Web.Lib.MyRule("Recipients", user, 0) + ")";
+        }
+
+        /// <summary>
+        /// 文件柜文件权限条件（同 Files/File.ashx）：发文人、分类管理人或分类的该权限列表包含当前用户
+        /// </summary>
+        private static string FileRule(string FieldName)
+        {
+            string user = HttpContext.Current.User.Identity.Name;
+            return "(Addresser = '" + SqlText(user) + "' OR Kind IN (SELECT Code FROM RenlaTia_FileKind WHERE RenlaTia_FileKind.RuleManage = '" + SqlText(user) + "' OR " + Web.Lib.MyRule("RenlaTia_FileKind." + FieldName, user, 0) + "))";
         }
     }
 }

@@ -24,7 +24,7 @@ namespace RenlaTia.App.OA.Report
         public static string getData(string id)
         {
             //读取数据
-            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, body, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "'");
+            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, body, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "' AND (addresser = '" + SqlText(HttpContext.Current.User.Identity.Name) + "' OR " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + ")");//发文人或接收人（同 File.ashx）
             if (man != null)
             {
                 string msg = "";
@@ -48,7 +48,7 @@ namespace RenlaTia.App.OA.Report
                         }
                     }
                 }
-                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(man["body"].ToString()) + "\",\"memo\":[" + msg + "],\"addresser\":\"" + man["addresser"].ToString() + "\",\"addresserText\":\"" + man["addresserText"].ToString() + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\",\"revertTime\":\"" + man["RevertTime"].ToString() + "\"}";
+                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(man["body"].ToString()) + "\",\"memo\":[" + msg + "],\"addresser\":\"" + Web.Lib.FmtJson(man["addresser"].ToString()) + "\",\"addresserText\":\"" + Web.Lib.FmtJson(man["addresserText"].ToString()) + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\",\"revertTime\":\"" + man["RevertTime"].ToString() + "\"}";
                 return "{\"data\":" + data + ",\"error\":\"\"}";
             }
             return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";
@@ -71,7 +71,7 @@ namespace RenlaTia.App.OA.Report
             memo = memo.Insert(1, s).Replace("'", "''");
             if (string.IsNullOrEmpty(memo0))//新增
             {
-                if (Lib.SetField("RenlaTia_Report", "Memo = (CASE WHEN Memo IS NULL THEN '' ELSE Memo + ',' END) + '" + memo + "', RevertTime = getdate(), RevertAmount = ISNULL(RevertAmount,0) + 1, RuleWrite = (CASE WHEN ISNULL(RuleWrite,'') = '' THEN '" + userData["user"].ToString() + "' WHEN CHARINDEX('," + userData["user"].ToString() + ",',',' + RuleWrite + ',') = 0 THEN RuleWrite + '," + userData["user"].ToString() + "' ELSE RuleWrite END), RuleWriteText = (CASE WHEN ISNULL(RuleWriteText,'') = '' THEN '" + userData["name"].ToString() + "' WHEN CHARINDEX('," + userData["name"].ToString() + ",',',' + RuleWriteText + ',') = 0 THEN RuleWriteText + '," + userData["name"].ToString() + "' ELSE RuleWriteText END)", "Id = '" + SqlText(id) + "'"))
+                if (Lib.SetField("RenlaTia_Report", "Memo = (CASE WHEN Memo IS NULL THEN '' ELSE Memo + ',' END) + '" + memo + "', RevertTime = getdate(), RevertAmount = ISNULL(RevertAmount,0) + 1, RuleWrite = (CASE WHEN ISNULL(RuleWrite,'') = '' THEN '" + SqlText(userData["user"].ToString()) + "' WHEN CHARINDEX('," + SqlText(userData["user"].ToString()) + ",',',' + RuleWrite + ',') = 0 THEN RuleWrite + '," + SqlText(userData["user"].ToString()) + "' ELSE RuleWrite END), RuleWriteText = (CASE WHEN ISNULL(RuleWriteText,'') = '' THEN '" + SqlText(userData["name"].ToString()) + "' WHEN CHARINDEX('," + SqlText(userData["name"].ToString()) + ",',',' + RuleWriteText + ',') = 0 THEN RuleWriteText + '," + SqlText(userData["name"].ToString()) + "' ELSE RuleWriteText END)", "Id = '" + SqlText(id) + "'"))
                 {
                     msg = "数据保存成功！";
                 }
@@ -80,9 +80,13 @@ namespace RenlaTia.App.OA.Report
                     error = "数据保存失败！";
                 }
             }
+            else if (!Regex.IsMatch(memo0, "^\\u005B\"[^\"]{19}\",\"" + Regex.Escape(userData["user"].ToString()) + "\",(\"([^\"\\\\]|\\\\.)*\",?)*]$"))//原反馈须是当前用户的一条反馈
+            {
+                error = "数据保存失败！";
+            }
             else //重新编辑
             {
-                if (Lib.SetField("RenlaTia_Report", "Memo = REPLACE(Memo,'" + memo0.Replace("'", "''") + "','" + memo + "'), RuleWrite = (CASE WHEN ISNULL(RuleWrite,'') = '' THEN '" + userData["user"].ToString() + "' WHEN CHARINDEX('," + userData["user"].ToString() + ",',',' + RuleWrite + ',') = 0 THEN RuleWrite + '," + userData["user"].ToString() + "' ELSE RuleWrite END), RuleWriteText = (CASE WHEN ISNULL(RuleWriteText,'') = '' THEN '" + userData["name"].ToString() + "' WHEN CHARINDEX('," + userData["name"].ToString() + ",',',' + RuleWriteText + ',') = 0 THEN RuleWriteText + '," + userData["name"].ToString() + "' ELSE RuleWriteText END)", "Id = '" + SqlText(id) + "'"))
+                if (Lib.SetField("RenlaTia_Report", "Memo = REPLACE(Memo,'" + memo0.Replace("'", "''") + "','" + memo + "'), RuleWrite = (CASE WHEN ISNULL(RuleWrite,'') = '' THEN '" + SqlText(userData["user"].ToString()) + "' WHEN CHARINDEX('," + SqlText(userData["user"].ToString()) + ",',',' + RuleWrite + ',') = 0 THEN RuleWrite + '," + SqlText(userData["user"].ToString()) + "' ELSE RuleWrite END), RuleWriteText = (CASE WHEN ISNULL(RuleWriteText,'') = '' THEN '" + SqlText(userData["name"].ToString()) + "' WHEN CHARINDEX('," + SqlText(userData["name"].ToString()) + ",',',' + RuleWriteText + ',') = 0 THEN RuleWriteText + '," + SqlText(userData["name"].ToString()) + "' ELSE RuleWriteText END)", "Id = '" + SqlText(id) + "'"))
                 {
                     msg = "数据保存成功！";
                 }

@@ -80,7 +80,7 @@ namespace Web.App.OA.Report.Adm
         public static string getTemplate(string code)
         {
             DataRow man = RenlaTia.Lib.GetFields("RenlaTia_ReportKind", "Name,Comment", "Code = '" + SqlText(code) + "'");
-            return "{\"name\":\"" + man["Name"].ToString() + "\",\"comment\":\"" + Lib.FmtJson(man["Comment"].ToString()) + "\"}";
+            return "{\"name\":\"" + Lib.FmtJson(man["Name"].ToString()) + "\",\"comment\":\"" + Lib.FmtJson(man["Comment"].ToString()) + "\"}";
         }
 
         private static string SqlText(string value)
