@@ -2,7 +2,7 @@
 <html>
 <head runat="server"><title>知识</title>
 <script type="text/javascript">
-function linkFile(id, url, files) { for (var i = 0; i < files.length; i++) document.getElementById(id).innerHTML += ' <a href="' + url + '?id=' + files[i].id + '&fid=' + files[i].fid + '">' + files[i].fileName + '</a>(' + files[i].fileSize + ')'; }
+function linkFile(id, url, files) { for (var i = 0; i < files.length; i++) { var a = document.createElement("a"); a.href = url + '?id=' + files[i].id + '&fid=' + files[i].fid; a.textContent = files[i].fileName; document.getElementById(id).append(' ', a, '(' + files[i].fileSize + ')'); } }
 </script>
 </head>
 <body>

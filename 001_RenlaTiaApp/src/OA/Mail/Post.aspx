@@ -15,7 +15,7 @@
                 if (r.error != "") alert(r.error);
                 for (var i = 0; i < r.data.length; i++) {
                     document.getElementById("hdf_Id").value = r.data[i].id;
-                    document.getElementById("Files").innerHTML += " " + r.data[i].fileName + "(" + r.data[i].fileSize + ")";
+                    document.getElementById("Files").append(" " + r.data[i].fileName + "(" + r.data[i].fileSize + ")");
                 }
             };
             xhr.send(data);

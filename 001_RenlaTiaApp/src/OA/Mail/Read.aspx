@@ -5,8 +5,12 @@
     <title></title>
     <script type="text/javascript">
         function linkFile(id, url, files) {
-            for (var i = 0; i < files.length; i++)
-                document.getElementById(id).innerHTML += ' <a href="' + url + '?id=' + files[i].id + '&fid=' + files[i].fid + '">' + files[i].fileName + '</a>(' + files[i].fileSize + ')';
+            for (var i = 0; i < files.length; i++) {
+                var a = document.createElement("a");
+                a.href = url + '?id=' + files[i].id + '&fid=' + files[i].fid;
+                a.textContent = files[i].fileName;
+                document.getElementById(id).append(' ', a, '(' + files[i].fileSize + ')');
+            }
         }
     </script>
 </head>
