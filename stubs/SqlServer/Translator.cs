@@ -393,6 +393,7 @@ namespace SqlServerStub
                 switch (n.S.ToLowerInvariant())
                 {
                     case "isnull": n.S = "tsql_isnull"; break;
+                    case "replace": n.S = "tsql_replace"; break;
                     case "count":
                         l[i] = W("CAST"); l[i + 1] = G(new List<N> { W("count"), g, W("AS"), W("integer") }); break;
                     case "datediff": case "dateadd": case "datepart": case "datename":
@@ -782,6 +783,9 @@ BEGIN
   EXECUTE 'SELECT last_value FROM ' || s INTO v;
   RETURN v;
 END $f$;
+-- REPLACE matches case-insensitively and puts the replacement in as it is (citext's replace reads backslashes in it)
+CREATE OR REPLACE FUNCTION tsql_replace(text, text, text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS
+ 'SELECT regexp_replace($1, regexp_replace($2, ''([^a-zA-Z_0-9])'', E''\\\\\\1'', ''g''), replace($3, ''\'', ''\\''), ''gi'')';
 -- string + string is case-insensitive text (citext), as SQL Server compares it
 CREATE OR REPLACE FUNCTION tsql_concat(text, text) RETURNS citext LANGUAGE sql IMMUTABLE AS 'SELECT ($1 || $2)::citext';
 CREATE OR REPLACE FUNCTION tsql_bool_eq(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = ($2 <> 0)';

@@ -89,7 +89,7 @@ namespace RenlaTia.Tests
             string memo = Site.Sql("SELECT memo FROM renlatia_report WHERE id = " + id);
             Assert.Matches("^\\[\"\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d:\\d\\d\",\"" + bob + "\",\"T" + bob + "\",\"一\"\\]$", memo);
             Site.Sql("UPDATE renlatia_report SET memo = memo || ',[\"2020-01-01 00:00:00\",\"carl\",\"C\",\"二\"]' WHERE id = " + id);
-            site.Method(path, "setData", new { id, memo = "[\"改\"]", memo0 = memo });
+            site.Method(path, "setData", new { id, memo = "[\"改\\\\\"]", memo0 = memo });
             Assert.Equal("1|" + bob + "|T" + bob, Site.Sql("SELECT revertamount || '|' || rulewrite || '|' || rulewritetext FROM renlatia_report WHERE id = " + id));
             // Another user's feedback is not his to rewrite.
             site.Method(path, "setData", new { id, memo = "[\"三\"]", memo0 = "[\"2020-01-01 00:00:00\",\"carl\",\"C\",\"二\"]" });
@@ -98,7 +98,7 @@ namespace RenlaTia.Tests
             var data = Data(site.Method(path, "getData", new { id }));
             Assert.Equal(subject + "|b|T" + "admin", data.GetProperty("subject").GetString() + "|" + data.GetProperty("body").GetString() + "|" + data.GetProperty("addresserText").GetString());
             Assert.Equal(1, data.GetProperty("memo").GetArrayLength());
-            Assert.Equal("改", data.GetProperty("memo")[0][3].GetString());
+            Assert.Equal("改\\", data.GetProperty("memo")[0][3].GetString());   // a backslash in the new text stays
             Assert.Equal(2, Data(new Site().SignIn().Method(path, "getData", new { id })).GetProperty("memo").GetArrayLength());
 
             site.Method(path, "setView", new { id });
