@@ -255,6 +255,13 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void LatestItemsOpenForAUserWithAnApostrophe()
+        {
+            Site.AddUser("o''lore");
+            new Site().SignIn("o'lore", "pass123").GetText("/App/OA/Lore/Item.aspx");
+        }
+
+        [Fact]
         public void ManagerSeesAKindWhoseParentHeMayNotManage()
         {
             string parent = Name("P"), child = Name("C"), code = NextTopCode();

@@ -182,6 +182,15 @@ namespace RenlaTia.Tests
         }
 
         [Fact]
+        public void AUserWithAnApostropheListsHisDrafts()
+        {
+            Site.AddUser("o''mail");
+            string k = Unique();
+            NewMail(k, addresser: "o''mail", censor: false);
+            Assert.Equal(1, Call(new Site().SignIn("o'mail", "pass123"), "Draft.aspx", "getList", Dates(k)).GetProperty("data").GetArrayLength());
+        }
+
+        [Fact]
         public void DraftsListOpenForEditFileAwayAndDelete()
         {
             var site = new Site().SignIn();

@@ -34,11 +34,11 @@ namespace RenlaTia.App.OA.Lore
             }
             if(month == 2)
             {
-                SqlDataSource1.SelectCommand += " AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 2) + " AND (ISNULL(RuleList,'') NOT LIKE '%," + this.Page.User.Identity.Name + ",%') AND (ISNULL(RuleRead,'') NOT LIKE '%," + this.Page.User.Identity.Name + ",%') ORDER BY Id Desc";
+                SqlDataSource1.SelectCommand += " AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 2) + " AND (ISNULL(RuleList,'') NOT LIKE '%," + this.Page.User.Identity.Name.Replace("'", "''") + ",%') AND (ISNULL(RuleRead,'') NOT LIKE '%," + this.Page.User.Identity.Name.Replace("'", "''") + ",%') ORDER BY Id Desc";
             }
             else
             {
-                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Lore.SendTime) >= getdate()) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 2) + " AND (ISNULL(RuleList,'') NOT LIKE '%," + this.Page.User.Identity.Name + ",%') AND (ISNULL(RuleRead,'') NOT LIKE '%," + this.Page.User.Identity.Name + ",%') ORDER BY Id Desc";
+                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Lore.SendTime) >= getdate()) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 2) + " AND (ISNULL(RuleList,'') NOT LIKE '%," + this.Page.User.Identity.Name.Replace("'", "''") + ",%') AND (ISNULL(RuleRead,'') NOT LIKE '%," + this.Page.User.Identity.Name.Replace("'", "''") + ",%') ORDER BY Id Desc";
             }
         }
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
