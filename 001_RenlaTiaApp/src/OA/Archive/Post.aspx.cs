@@ -26,7 +26,7 @@ namespace RenlaTia.App.OA.Archive
         /// <summary>
         /// 权限条件（同 File.ashx）：发文人、分类管理人或分类的该权限列表包含当前用户
         /// </summary>
-        private static string MyRule(string FieldName)
+        private static string ArchiveRule(string FieldName)
         {
             string user = HttpContext.Current.User.Identity.Name;
             return "(Addresser = '" + SqlText(user) + "' OR Kind IN (SELECT Code FROM RenlaTia_ArchiveKind WHERE RenlaTia_ArchiveKind.RuleManage = '" + SqlText(user) + "' OR " + Web.Lib.MyRule(FieldName, user, 0) + "))";
@@ -44,14 +44,14 @@ namespace RenlaTia.App.OA.Archive
             else
             {
                 return Lib.UPD("RenlaTia_Archive", 
-                "Subject = '" + SqlText(subject) + "',Kind = '" + SqlText(kind) + "',Body = '" + SqlText(body) + "',BodySize = " + body.Length + ",Addresser = '" + SqlText(userData["user"].ToString()) + "',AddresserText = '" + SqlText(userData["name"].ToString()) + "',SendTime = getdate()", "Id = '" + SqlText(id) + "' AND " + MyRule("RenlaTia_ArchiveKind.RuleWrite"));
+                "Subject = '" + SqlText(subject) + "',Kind = '" + SqlText(kind) + "',Body = '" + SqlText(body) + "',BodySize = " + body.Length + ",Addresser = '" + SqlText(userData["user"].ToString()) + "',AddresserText = '" + SqlText(userData["name"].ToString()) + "',SendTime = getdate()", "Id = '" + SqlText(id) + "' AND " + ArchiveRule("RenlaTia_ArchiveKind.RuleWrite"));
             }
         }
 
         [System.Web.Services.WebMethod]
         public static string load(string id)
         {
-            DataRow row = Lib.GetFields("RenlaTia_Archive", "Subject,Body,Kind,Censor", "Id = '" + SqlText(id) + "' AND " + MyRule("RenlaTia_ArchiveKind.RuleRead"));
+            DataRow row = Lib.GetFields("RenlaTia_Archive", "Subject,Body,Kind,Censor", "Id = '" + SqlText(id) + "' AND " + ArchiveRule("RenlaTia_ArchiveKind.RuleRead"));
             if (row == null)
             {
                 return "{\"error\":\"该信息不存在可能被删除！\"}";
@@ -66,7 +66,7 @@ namespace RenlaTia.App.OA.Archive
         [System.Web.Services.WebMethod]
         public static int unlock(string id)
         {
-            return Lib.UPD("RenlaTia_Archive", "Censor = 0", "Id = '" + SqlText(id) + "' AND " + MyRule("RenlaTia_ArchiveKind.RuleRead"));
+            return Lib.UPD("RenlaTia_Archive", "Censor = 0", "Id = '" + SqlText(id) + "' AND " + ArchiveRule("RenlaTia_ArchiveKind.RuleRead"));
         }
     }
 }

@@ -34,9 +34,9 @@ namespace RenlaTia.App.OA.Lore {
                 Graphics graphic = null;
                 MemoryStream ms = new MemoryStream();
                 try {
-                    var rows = Web.Lib.GetTable("SELECT RenlaTia_Lore.File" + Convert.ToInt32(fid) + ",RenlaTia_Lore.File" + Convert.ToInt32(fid) + "Type FROM RenlaTia_Lore INNER JOIN RenlaTia_LoreKind ON RenlaTia_Lore.Kind = RenlaTia_LoreKind.Code WHERE RenlaTia_Lore.Id = " + Convert.ToInt32(id)
-                        + " AND (RenlaTia_Lore.Addresser = @p0 OR " + Web.Lib.MyRule("RenlaTia_Lore.Recipients", context.User.Identity.Name, 2) + " OR " + Web.Lib.MyRule("RenlaTia_LoreKind.RuleRead", context.User.Identity.Name, 1) + ")", context.User.Identity.Name).Select();
-                    var r = rows.Length > 0 ? rows[0] : null;
+                    var t = Web.Lib.GetTable("SELECT RenlaTia_Lore.File" + Convert.ToInt32(fid) + ",RenlaTia_Lore.File" + Convert.ToInt32(fid) + "Type FROM RenlaTia_Lore INNER JOIN RenlaTia_LoreKind ON RenlaTia_Lore.Kind = RenlaTia_LoreKind.Code WHERE RenlaTia_Lore.Id = " + Convert.ToInt32(id)
+                        + " AND (RenlaTia_Lore.Addresser = @p0 OR " + Web.Lib.MyRule("RenlaTia_Lore.Recipients", context.User.Identity.Name, 2) + " OR " + Web.Lib.MyRule("RenlaTia_LoreKind.RuleRead", context.User.Identity.Name, 1) + ")", context.User.Identity.Name);
+                    var r = t.Rows.Count > 0 ? t.Rows[0] : null;
                     if (r != null && r[1].ToString().StartsWith("image/")) {
                         //载入原图片
                         originalImage = new Bitmap(new MemoryStream((byte[])r[0]));

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.SessionState;
@@ -35,7 +34,8 @@ namespace RenlaTia.App.OA.Mail {
                 Graphics graphic = null;
                 MemoryStream ms = new MemoryStream();
                 try {
-                    var r = Web.Lib.GetTable("SELECT File" + Convert.ToInt32(fid) + ",File" + Convert.ToInt32(fid) + "Type FROM RenlaTia_Mail WHERE id = @p0 AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = @p1)", Convert.ToInt32(id), context.User.Identity.Name).Select().FirstOrDefault();
+                    var t = Web.Lib.GetTable("SELECT File" + Convert.ToInt32(fid) + ",File" + Convert.ToInt32(fid) + "Type FROM RenlaTia_Mail WHERE id = @p0 AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = @p1)", Convert.ToInt32(id), context.User.Identity.Name);
+                    var r = t.Rows.Count > 0 ? t.Rows[0] : null;
                     if (r != null && r[1].ToString().StartsWith("image/")) {
                         //载入原图片
                         originalImage = new Bitmap(new MemoryStream((byte[])r[0]));
