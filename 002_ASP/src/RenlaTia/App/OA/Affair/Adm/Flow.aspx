@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="~/App_Code/OA/Affair/Adm/Flow.aspx.cs"
+<%@ Page Language="C#" CodeBehind="Flow.aspx.cs"
     Inherits="RenlaTia.App.OA.Affair.Adm.Flow" %>
 
 <%@ Import Namespace="Web" %>
