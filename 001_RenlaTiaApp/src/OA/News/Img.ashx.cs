@@ -51,12 +51,12 @@ namespace RenlaTia.App.OA.News {
                             }
                             //计算截取尺寸
                             double R = width * 1.0 / height;
-                            double destinationWidth = originalR > R ? originalImage.Height * R : originalImage.Width;
-                            double destinationHeight = originalR > R ? originalImage.Height : originalImage.Width / R;
-                            Rectangle destinationRectangle = new Rectangle(Convert.ToInt32((originalImage.Width - destinationWidth) / 2),
-                                Convert.ToInt32((originalImage.Height - destinationHeight) / 2),
-                                (int)destinationWidth, (int)destinationHeight);
-                            Rectangle sourceRectangle = new Rectangle(0, 0, width, height);
+                            double sourceWidth = originalR > R ? originalImage.Height * R : originalImage.Width;
+                            double sourceHeight = originalR > R ? originalImage.Height : originalImage.Width / R;
+                            Rectangle sourceRectangle = new Rectangle(Convert.ToInt32((originalImage.Width - sourceWidth) / 2),
+                                Convert.ToInt32((originalImage.Height - sourceHeight) / 2),
+                                (int)sourceWidth, (int)sourceHeight);
+                            Rectangle destinationRectangle = new Rectangle(0, 0, width, height);
                             //绘制新图片
                             newImage = new Bitmap(width, height);
                             graphic = Graphics.FromImage(newImage);
@@ -64,13 +64,10 @@ namespace RenlaTia.App.OA.News {
                             graphic.SmoothingMode = SmoothingMode.HighQuality;
                             graphic.Clear(Color.White);//清除画面为白色
                             //复制新的图形
-                            graphic.DrawImage(originalImage, sourceRectangle, destinationRectangle, GraphicsUnit.Pixel);
+                            graphic.DrawImage(originalImage, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                             //以下代码为保存图片时，设置压缩质量
                             EncoderParameters encoderParams = new EncoderParameters();
-                            long[] qualitys = new long[1];
-                            qualitys[0] = quality;//设置压缩的比例1-100
-                            EncoderParameter encoderParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, qualitys[0]);
-                            encoderParams.Param[0] = encoderParam;
+                            encoderParams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);//设置压缩的比例1-100
                             //获得包含有关内置图像编码解码器的信息的ImageCodecInfo 对象。
                             ImageCodecInfo[] arrayICI = ImageCodecInfo.GetImageEncoders();
                             ImageCodecInfo jpegICIinfo = null;
