@@ -33,7 +33,7 @@ namespace RenlaTia.App.OA
                 {
                     if (news == null)
                     {
-                        myCtl1 = (Control)this.LoadControl("News/NewsItem.ascx");
+                        myCtl1 = this.LoadControl("News/NewsItem.ascx");
                         myCtl1.ID = "NewsItem";
                         myWebPart = WebPartManager1.CreateWebPart(myCtl1);
                         myWebPart.Title = "信息中心";
@@ -81,7 +81,7 @@ namespace RenlaTia.App.OA
                 {
                     if (mail == null)
                     {
-                        myCtl1 = (Control)this.LoadControl("Mail/MailItem.ascx");
+                        myCtl1 = this.LoadControl("Mail/MailItem.ascx");
                         myCtl1.ID = "MailItem";
                         myWebPart = WebPartManager1.CreateWebPart(myCtl1);
                         myWebPart.Title = "电子邮件";
@@ -129,7 +129,7 @@ namespace RenlaTia.App.OA
                 {
                     if (affair == null)
                     {
-                        myCtl1 = (Control)this.LoadControl("Affair/AffairItem.ascx");
+                        myCtl1 = this.LoadControl("Affair/AffairItem.ascx");
                         myCtl1.ID = "AffairItem";
                         myWebPart = WebPartManager1.CreateWebPart(myCtl1);
                         myWebPart.Title = "事务管理";
@@ -177,7 +177,7 @@ namespace RenlaTia.App.OA
                 {
                     if (report == null)
                     {
-                        myCtl1 = (Control)this.LoadControl("Report/ReportItem.ascx");
+                        myCtl1 = this.LoadControl("Report/ReportItem.ascx");
                         myCtl1.ID = "ReportItem";
                         myWebPart = WebPartManager1.CreateWebPart(myCtl1);
                         myWebPart.Title = "项目管理";

@@ -13,7 +13,7 @@ namespace RenlaTia.App.OA.Affair {
         public void ProcessRequest(HttpContext context) {
             var code = context.Request.QueryString["code"];
             if (code != null) {
-                var r = Lib.GetFields("RenlaTia_AffairKind", "ImageType,Image", "code='" + code.ToString().Replace("'", "''") + "'");
+                var r = Lib.GetFields("RenlaTia_AffairKind", "ImageType,Image", "code='" + code.Replace("'", "''") + "'");
                 if (r != null) {
                     var size = context.Request.QueryString["size"];
                     if (size != null) {

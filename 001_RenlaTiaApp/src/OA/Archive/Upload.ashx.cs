@@ -47,11 +47,11 @@ namespace RenlaTia.App.OA.Archive
 
                         if (strItems == "")
                         {
-                            strItems = "{\"id\":\"" + newId + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(FileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit((long)file.ContentLength) + "\"}";
+                            strItems = "{\"id\":\"" + newId + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(FileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(file.ContentLength) + "\"}";
                         }
                         else
                         {
-                            strItems = strItems + ",{\"id\":\"" + newId + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(FileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit((long)file.ContentLength) + "\"}";
+                            strItems = strItems + ",{\"id\":\"" + newId + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(FileName) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(file.ContentLength) + "\"}";
                         }
                     }
                     context.Response.Write('[' + strItems + ']');

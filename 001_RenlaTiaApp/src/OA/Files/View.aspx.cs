@@ -190,8 +190,8 @@ namespace RenlaTia.App.OA.Files
         {
             // The dropdown sits four levels below the GridView inside the pager template. Changing
             // that markup breaks this cast.
-            GridView myGrivView = (((DropDownList)sender).Parent.Parent.Parent.Parent) as GridView;
-            myGrivView.PageSize = Convert.ToInt32(((DropDownList)sender).SelectedValue);
+            GridView myGridView = (((DropDownList)sender).Parent.Parent.Parent.Parent) as GridView;
+            myGridView.PageSize = Convert.ToInt32(((DropDownList)sender).SelectedValue);
         }
 
         protected void ddlPageIndex_Init(object sender, EventArgs e)
@@ -208,8 +208,8 @@ namespace RenlaTia.App.OA.Files
 
         protected void ddlPageIndex_SelectedIndexChanged(object sender, EventArgs e)
         {
-            GridView myGrivView = (((DropDownList)sender).Parent.Parent.Parent.Parent) as GridView;
-            myGrivView.PageIndex = Convert.ToInt32(((DropDownList)sender).SelectedValue);
+            GridView myGridView = (((DropDownList)sender).Parent.Parent.Parent.Parent) as GridView;
+            myGridView.PageIndex = Convert.ToInt32(((DropDownList)sender).SelectedValue);
         }
         protected void GridView1_DataBound(object sender, EventArgs e)
         {

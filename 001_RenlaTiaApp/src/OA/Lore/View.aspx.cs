@@ -53,7 +53,7 @@ namespace RenlaTia.App.OA.Lore
                 {
                     this.ClientScript.RegisterStartupScript(this.GetType(), "", "Files.innerHTML = '附件：';linkFile('Files','/App/OA/Lore/File.ashx',[" + sb + "]);", true);
                 }
-                if(Convert.ToBoolean(((DataRowView)FormView1.DataItem)["Priority"]))
+                if(Convert.ToBoolean(drv["Priority"]))
                 {
                     ClientScript.RegisterClientScriptBlock(this.GetType(), "", "document.oncontextmenu = new Function(\"event.returnValue=false;\");document.onselectstart = new Function(\"event.returnValue=false;\"); ", true);
                 }

@@ -44,13 +44,13 @@ namespace RenlaTia.App.OA.Mail
         }
         protected void ddlPageSize_SelectedIndexChanged(object sender, EventArgs e)
         {
-            GridView gv = (GridView)((DropDownList)sender).Parent.Parent.Parent.Parent as GridView;
+            GridView gv = (GridView)((DropDownList)sender).Parent.Parent.Parent.Parent;
             gv.PageSize = Convert.ToInt32(((DropDownList)sender).SelectedValue);
         }
         protected void ddlPageIndex_Init(object sender, EventArgs e)
         {
             DropDownList ddl = sender as DropDownList;
-            GridView gv = (GridView)ddl.Parent.Parent.Parent.Parent as GridView;
+            GridView gv = (GridView)ddl.Parent.Parent.Parent.Parent;
             for (int i = 0; i < gv.PageCount; i++)
             {
                 ddl.Items.Add(new ListItem("第" + (i + 1) + "页/共" + gv.PageCount + "页", i.ToString()));
@@ -58,7 +58,7 @@ namespace RenlaTia.App.OA.Mail
         }
         protected void ddlPageIndex_SelectedIndexChanged(object sender, EventArgs e)
         {
-            GridView gv = (GridView)((DropDownList)sender).Parent.Parent.Parent.Parent as GridView;
+            GridView gv = (GridView)((DropDownList)sender).Parent.Parent.Parent.Parent;
             gv.PageIndex = Convert.ToInt32(((DropDownList)sender).SelectedValue);
         }
         protected void GridView1_SelectedIndexChanged(object sender, EventArgs e)

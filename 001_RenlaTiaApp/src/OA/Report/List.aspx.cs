@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -88,7 +87,7 @@ namespace RenlaTia.App.OA.Report
                     int rowIndex = Row.RowIndex;
                     SqlDataSource1.DeleteParameters["original_Id"].DefaultValue = GridView1.DataKeys[rowIndex].Value.ToString();
                     SqlDataSource1.Delete();
-                    Lib.MyLog("应用日志", 1, "删除信息“" + ((System.Collections.IDictionary)GridView1.DataKeys[rowIndex].Values)["Subject"].ToString() + "”成功", "", Request.UserHostAddress, User.Identity.Name);
+                    Lib.MyLog("应用日志", 1, "删除信息“" + GridView1.DataKeys[rowIndex].Values["Subject"].ToString() + "”成功", "", Request.UserHostAddress, User.Identity.Name);
                 }
             }
         }
