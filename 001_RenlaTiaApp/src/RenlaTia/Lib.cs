@@ -348,7 +348,7 @@ namespace RenlaTia
         public static string[] GetUser(string TableName, string Code, string Addresser)
         {
             string[] ResultValue;
-            ResultValue = ResultValue = new string[5];
+            ResultValue = new string[5];
             try
             {
                 DataRow Data = GetFields(TableName, "Priority,RuleWrite,RuleWriteText,RuleRead,RuleReadText,Total", "Code='" + SafeText(Code) + "'");

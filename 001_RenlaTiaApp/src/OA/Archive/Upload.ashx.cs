@@ -26,7 +26,7 @@ namespace RenlaTia.App.OA.Archive
 
                     Dictionary<string, string> userData = (System.Collections.Generic.Dictionary<string, string>)context.Session["userData"];
 
-                    string strKind = context.Request.Form["kind"]; ;
+                    string strKind = context.Request.Form["kind"];
                     string strItems = "";
                     cmd.Parameters.AddWithValue("@Kind", strKind ?? "");
                     cmd.Parameters.AddWithValue("@User", userData["user"].ToString());

@@ -32,11 +32,11 @@ namespace RenlaTia.App.OA.Report
             }
             if (month == 0)
             {
-                SqlDataSource1.SelectCommand += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @User + ',%') ORDER BY Id Desc"; ;
+                SqlDataSource1.SelectCommand += " AND (DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @User + ',%') ORDER BY Id Desc";
             }
             else
             {
-                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @User + ',%') ORDER BY Id Desc"; ;
+                SqlDataSource1.SelectCommand += " AND (DATEADD(month," + month + ",RenlaTia_Report.SendTime) >= getdate()) AND(DATEDIFF(day, getdate(), RevertTime) >= 0) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " AND (',' + ISNULL(RuleWrite,'') + ',' NOT LIKE '%,' + @User + ',%') ORDER BY Id Desc";
             }
         }
 

@@ -58,9 +58,9 @@ namespace RenlaTia.App.OA.Lore.Adm {
             }
         }
         protected void lbtDeleteAll_Click(object sender, EventArgs e) {
-            foreach (var myrow in GridView1.Rows) {
-                if(((CheckBox)((GridViewRow)myrow).FindControl("cbxCheck")).Checked) {
-                    var i = ((GridViewRow)myrow).RowIndex;
+            foreach (GridViewRow myrow in GridView1.Rows) {
+                if(((CheckBox)myrow.FindControl("cbxCheck")).Checked) {
+                    var i = myrow.RowIndex;
                     SqlDataSource1.DeleteParameters["original_Id"].DefaultValue = GridView1.DataKeys[i].Value.ToString();
                     SqlDataSource1.Delete();
                     Web.Lib.MyLog("应用日志", 1, "删除信息“" + GridView1.DataKeys[i].Values["Subject"].ToString() + "”成功", "", Request.UserHostAddress, User.Identity.Name);
