@@ -400,11 +400,11 @@ namespace RenlaTia
                     Conn.Open();
                 }
                 SqlDataReader Reader = Comm.ExecuteReader();
-                string Test = "";
+                string NodeCode = "";
                 while (Reader.Read())
                 {
-                    Test = Reader["Code"].ToString();
-                    if (Test == Code)
+                    NodeCode = Reader["Code"].ToString();
+                    if (NodeCode == Code)
                     {
                         if (Reader.Read())
                         {
@@ -435,7 +435,7 @@ namespace RenlaTia
                         }
                         else
                         {
-                            if (GetField(TableName, "RuleRead", "Code = '" + SafeText(Test) + "'").Length == 0)
+                            if (GetField(TableName, "RuleRead", "Code = '" + SafeText(NodeCode) + "'").Length == 0)
                             {
                                 Flag = true;
                             }
@@ -716,14 +716,14 @@ namespace RenlaTia
                     Comm.Dispose();
                 }
             }
-            SqlCommand UserComm = new SqlCommand(SQL, Conn);
+            SqlCommand UpdComm = new SqlCommand(SQL, Conn);
             try
             {
                 if (Conn.State != ConnectionState.Open)
                 {
                     Conn.Open();
                 }
-                UserComm.ExecuteNonQuery();
+                UpdComm.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
@@ -732,7 +732,7 @@ namespace RenlaTia
             }
             finally
             {
-                UserComm.Dispose();
+                UpdComm.Dispose();
                 Conn.Close();
                 Conn.Dispose();
             }
@@ -800,14 +800,14 @@ namespace RenlaTia
                     Comm.Dispose();
                 }
             }
-            SqlCommand UserComm = new SqlCommand(SQL, Conn);
+            SqlCommand UpdComm = new SqlCommand(SQL, Conn);
             try
             {
                 if (Conn.State != ConnectionState.Open)
                 {
                     Conn.Open();
                 }
-                UserComm.ExecuteNonQuery();
+                UpdComm.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
@@ -816,7 +816,7 @@ namespace RenlaTia
             }
             finally
             {
-                UserComm.Dispose();
+                UpdComm.Dispose();
                 Conn.Close();
                 Conn.Dispose();
             }

@@ -22,19 +22,19 @@ namespace RenlaTia.App.OA.Affair
         }
         protected void SqlDataSource1_Init(object sender, EventArgs e)
         {
-            int desktopInform = 0;
+            int month = 0;
             if (ConfigurationManager.AppSettings["DesktopAffair"] != null)
             {
-                desktopInform = Convert.ToInt16(ConfigurationManager.AppSettings["DesktopAffair"]);
+                month = Convert.ToInt16(ConfigurationManager.AppSettings["DesktopAffair"]);
             }
             SqlDataSource1.SelectParameters.Add("UserName", System.Web.HttpContext.Current.User.Identity.Name);
-            if (desktopInform == 0)
+            if (month == 0)
             {
                 SqlDataSource1.SelectCommand += " AND ',' + ISNULL(RuleRead,'') + ',' NOT LIKE '%,' + @UserName + ',%' AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " ORDER BY Id Desc";
             }
             else
             {
-                SqlDataSource1.SelectCommand += " AND ',' + ISNULL(RuleRead,'') + ',' NOT LIKE '%,' + @UserName + ',%' AND (DATEADD(month," + desktopInform + ",RenlaTia_Affair.SendTime) >= getdate()) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " ORDER BY Id Desc";
+                SqlDataSource1.SelectCommand += " AND ',' + ISNULL(RuleRead,'') + ',' NOT LIKE '%,' + @UserName + ',%' AND (DATEADD(month," + month + ",RenlaTia_Affair.SendTime) >= getdate()) AND " + Web.Lib.MyRule("Recipients", this.Page.User.Identity.Name, 0) + " ORDER BY Id Desc";
             }
         }
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)

@@ -102,8 +102,8 @@ namespace RenlaTia.App.OA.Mail
             date1 = (date1 ?? "").Replace("'", "''");
             date2 = (date2 ?? "").Replace("'", "''");
             search = (search ?? "").Replace("'", "''");
-            string from = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Mail WHERE Addresser = '" + HttpContext.Current.User.Identity.Name.Replace("'", "''") + "' AND Censor = 0 AND DATEDIFF(day, '" + date1 + "', SendTime) >= 0 AND DATEDIFF(day, '" + date2 + "', SendTime) <= 0 AND Subject LIKE '%" + search + "%' ORDER BY SendTime Desc";
-            string strList = Web.Lib.ToJson(Lib.GetTable(from));
+            string sql = "SELECT id, subject, CONVERT(VARCHAR(19),SendTime,120) AS sendTime FROM RenlaTia_Mail WHERE Addresser = '" + HttpContext.Current.User.Identity.Name.Replace("'", "''") + "' AND Censor = 0 AND DATEDIFF(day, '" + date1 + "', SendTime) >= 0 AND DATEDIFF(day, '" + date2 + "', SendTime) <= 0 AND Subject LIKE '%" + search + "%' ORDER BY SendTime Desc";
+            string strList = Web.Lib.ToJson(Lib.GetTable(sql));
             return "{\"data\":" + strList + ",\"error\":\"\"}";
         }
     }

@@ -18,20 +18,20 @@ namespace RenlaTia.App.OA.Mail
         {
             //从URL的请求中获取要反回的前台名和后台名
             object id = context.Request.QueryString["id"];
-            object keyName = context.Request.QueryString["fid"];
+            object fid = context.Request.QueryString["fid"];
             object down = context.Request.QueryString["down"];
-            if (id != null && keyName != null)
+            if (id != null && fid != null)
             {
                 long fileId;
                 int fileIndex;
-                if (!long.TryParse(id.ToString(), out fileId) || !int.TryParse(keyName.ToString(), out fileIndex))
+                if (!long.TryParse(id.ToString(), out fileId) || !int.TryParse(fid.ToString(), out fileIndex))
                 {
                     return;
                 }
                 id = fileId;
-                keyName = fileIndex;
+                fid = fileIndex;
                 string tableName = TableName;
-                string strSql = "SELECT File" + keyName + ",File" + keyName + "Name,File" + keyName + "Type FROM " + tableName + " WHERE id = " + id + " AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = '" + context.User.Identity.Name.Replace("'", "''") + "')";
+                string strSql = "SELECT File" + fid + ",File" + fid + "Name,File" + fid + "Type FROM " + tableName + " WHERE id = " + id + " AND (" + Web.Lib.MyRule("Recipients", context.User.Identity.Name, 0) + " OR Addresser = '" + context.User.Identity.Name.Replace("'", "''") + "')";
                 SqlConnection conn = new SqlConnection(Lib.ConnRenlaTia);
                 SqlCommand cmd = new SqlCommand(strSql, conn);
                 try
@@ -43,8 +43,8 @@ namespace RenlaTia.App.OA.Mail
                     SqlDataReader dr = cmd.ExecuteReader();
                     if (dr.Read())
                     {
-                        string filename = dr["File" + keyName + "Name"].ToString();
-                        string contentType = dr["File" + keyName + "Type"].ToString();
+                        string filename = dr["File" + fid + "Name"].ToString();
+                        string contentType = dr["File" + fid + "Type"].ToString();
                         if (down == null && (contentType.StartsWith("image/") || contentType == "application/msword" || contentType == "application/vnd.ms-excel" || contentType == "application/vnd.ms-powerpoint" || contentType == "application/vnd.openxmlformats-officedocument.wordprocessingml.document" || contentType == "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" || contentType == "application/vnd.openxmlformats-officedocument.presentationml.presentation"))
                         {
                             context.Response.ContentType = contentType;
@@ -54,7 +54,7 @@ namespace RenlaTia.App.OA.Mail
                             context.Response.ContentType = "APPLICATION/OCTET-STREAM";
                         }
                         context.Response.AddHeader("content-disposition", "attachment;filename=\"" + Web.Lib.ToHexString(filename) + "\"");
-                        context.Response.BinaryWrite((byte[])dr["File" + keyName]);
+                        context.Response.BinaryWrite((byte[])dr["File" + fid]);
                     }
                     dr.Close();
                     dr.Dispose();

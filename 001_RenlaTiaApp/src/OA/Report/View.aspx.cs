@@ -39,14 +39,14 @@ namespace RenlaTia.App.OA.Report
         [WebMethod]
         public static string load(string id)
         {
-            DataRow man = Lib.GetFields("RenlaTia_Report", "Subject,Comment,Memo", "Id = '"+SqlText(id)+"' AND " + ReportRule());
-            if (man == null)
+            DataRow report = Lib.GetFields("RenlaTia_Report", "Subject,Comment,Memo", "Id = '"+SqlText(id)+"' AND " + ReportRule());
+            if (report == null)
             {
                 return "{\"error\":\"该信息不存在可能被删除！\"}";
             }
             Lib.UPD("RenlaTia_File", "Censor = 1", "Id = '" + SqlText(id) + "' AND " + FileRule("RuleRead"));
-            string msg = string.IsNullOrEmpty(man["Comment"].ToString()) ? man["Memo"].ToString() : man["Comment"].ToString() + "," + man["Memo"].ToString();
-            return "{\"subject\":\"" + Web.Lib.FmtJson(man["Subject"].ToString()) + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"body\":\"[" + Web.Lib.FmtJson(msg) + "]\"}";
+            string msg = string.IsNullOrEmpty(report["Comment"].ToString()) ? report["Memo"].ToString() : report["Comment"].ToString() + "," + report["Memo"].ToString();
+            return "{\"subject\":\"" + Web.Lib.FmtJson(report["Subject"].ToString()) + "\",\"date\":\"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"body\":\"[" + Web.Lib.FmtJson(msg) + "]\"}";
         }
 
         [WebMethod]
@@ -64,18 +64,18 @@ namespace RenlaTia.App.OA.Report
         public static string getData(string id)
         {
             //读取数据
-            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, comment, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "' AND " + ReportRule());
-            if (man != null)
+            DataRow report = Lib.GetFields("RenlaTia_Report", "id, subject, comment, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "' AND " + ReportRule());
+            if (report != null)
             {
                 string msg = "";
-                if (man["addresser"].ToString() == HttpContext.Current.User.Identity.Name)
+                if (report["addresser"].ToString() == HttpContext.Current.User.Identity.Name)
                 {
-                    msg = man["memo"].ToString();
+                    msg = report["memo"].ToString();
                 }
                 else
                 {
                     string s = "\\u005B\".{19}\",\"" + HttpContext.Current.User.Identity.Name + "\".*?]";
-                    MatchCollection matches = Regex.Matches(man["Memo"].ToString(), "(" + s + ")");
+                    MatchCollection matches = Regex.Matches(report["Memo"].ToString(), "(" + s + ")");
                     foreach (Match match in matches)
                     {
                         if (msg.Length == 0)
@@ -88,9 +88,9 @@ namespace RenlaTia.App.OA.Report
                         }
                     }
                 }
-                string body = string.IsNullOrEmpty(man["comment"].ToString()) ? msg : man["comment"].ToString() + (string.IsNullOrEmpty(msg) ? "" : ",") + msg;
+                string body = string.IsNullOrEmpty(report["comment"].ToString()) ? msg : report["comment"].ToString() + (string.IsNullOrEmpty(msg) ? "" : ",") + msg;
 
-                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":[" + body + "],\"addresserText\":\"" + Web.Lib.FmtJson(man["addresserText"].ToString()) + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\"}";
+                string data = "{\"id\":\"" + report["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(report["subject"].ToString()) + "\",\"body\":[" + body + "],\"addresserText\":\"" + Web.Lib.FmtJson(report["addresserText"].ToString()) + "\",\"sendTime\":\"" + report["sendTime"].ToString() + "\"}";
                 return "{\"data\":" + data + ",\"error\":\"\"}";
             }
             return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";

@@ -24,18 +24,18 @@ namespace RenlaTia.App.OA.Report
         public static string getData(string id)
         {
             //读取数据
-            DataRow man = Lib.GetFields("RenlaTia_Report", "id, subject, body, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "' AND (addresser = '" + SqlText(HttpContext.Current.User.Identity.Name) + "' OR " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + ")");//发文人或接收人（同 File.ashx）
-            if (man != null)
+            DataRow report = Lib.GetFields("RenlaTia_Report", "id, subject, body, memo, addresser, addresserText, sendTime, convert(varchar(10),RevertTime,120) AS revertTime", "id = '" + SqlText(id) + "' AND (addresser = '" + SqlText(HttpContext.Current.User.Identity.Name) + "' OR " + Web.Lib.MyRule("Recipients", HttpContext.Current.User.Identity.Name, 0) + ")");//发文人或接收人（同 File.ashx）
+            if (report != null)
             {
                 string msg = "";
-                if (man["addresser"].ToString() == HttpContext.Current.User.Identity.Name)
+                if (report["addresser"].ToString() == HttpContext.Current.User.Identity.Name)
                 {
-                    msg = man["memo"].ToString();
+                    msg = report["memo"].ToString();
                 }
                 else
                 {
                     string s = "\\u005B\".{19}\",\"" + HttpContext.Current.User.Identity.Name + "\".*?]";
-                    MatchCollection matches = Regex.Matches(man["Memo"].ToString(), "(" + s + ")");
+                    MatchCollection matches = Regex.Matches(report["Memo"].ToString(), "(" + s + ")");
                     foreach (Match match in matches)
                     {
                         if (msg.Length == 0)
@@ -48,7 +48,7 @@ namespace RenlaTia.App.OA.Report
                         }
                     }
                 }
-                string data = "{\"id\":\"" + man["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(man["subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(man["body"].ToString()) + "\",\"memo\":[" + msg + "],\"addresser\":\"" + Web.Lib.FmtJson(man["addresser"].ToString()) + "\",\"addresserText\":\"" + Web.Lib.FmtJson(man["addresserText"].ToString()) + "\",\"sendTime\":\"" + man["sendTime"].ToString() + "\",\"revertTime\":\"" + man["RevertTime"].ToString() + "\"}";
+                string data = "{\"id\":\"" + report["id"].ToString() + "\",\"subject\":\"" + Web.Lib.FmtJson(report["subject"].ToString()) + "\",\"body\":\"" + Web.Lib.FmtJson(report["body"].ToString()) + "\",\"memo\":[" + msg + "],\"addresser\":\"" + Web.Lib.FmtJson(report["addresser"].ToString()) + "\",\"addresserText\":\"" + Web.Lib.FmtJson(report["addresserText"].ToString()) + "\",\"sendTime\":\"" + report["sendTime"].ToString() + "\",\"revertTime\":\"" + report["RevertTime"].ToString() + "\"}";
                 return "{\"data\":" + data + ",\"error\":\"\"}";
             }
             return "{\"data\":\"\",\"error\":\"该信息不存在可能被删除！\"}";

@@ -79,8 +79,8 @@ namespace Web.App.OA.Report.Adm
         [WebMethod]
         public static string getTemplate(string code)
         {
-            DataRow man = RenlaTia.Lib.GetFields("RenlaTia_ReportKind", "Name,Comment", "Code = '" + SqlText(code) + "'");
-            return "{\"name\":\"" + Lib.FmtJson(man["Name"].ToString()) + "\",\"comment\":\"" + Lib.FmtJson(man["Comment"].ToString()) + "\"}";
+            DataRow kind = RenlaTia.Lib.GetFields("RenlaTia_ReportKind", "Name,Comment", "Code = '" + SqlText(code) + "'");
+            return "{\"name\":\"" + Lib.FmtJson(kind["Name"].ToString()) + "\",\"comment\":\"" + Lib.FmtJson(kind["Comment"].ToString()) + "\"}";
         }
 
         private static string SqlText(string value)
