@@ -138,15 +138,15 @@ namespace RenlaTia.App.OA.Affair
         public static string setAttach(string id, string srcId)
         {
             string _data = "";
-            int fid = 0;
+            int srcIndex = 0;
 
             DataTable tabAttach = Web.Lib.GetTable("SELECT Id,File0,File0Name,File0Type,File0Size FROM RenlaTia_File WHERE Id IN (" + SqlIds(srcId) + ") AND (Addresser = @p0 OR Kind IN (SELECT Code FROM RenlaTia_FileKind WHERE RuleManage = @p0 OR " + Web.Lib.MyRule("RuleRead", HttpContext.Current.User.Identity.Name, 0) + "))", HttpContext.Current.User.Identity.Name);
 
-            if (fid < tabAttach.Rows.Count && id == "")//首项文件 且 Id 为空
+            if (srcIndex < tabAttach.Rows.Count && id == "")//首项文件 且 Id 为空
             {
                 string sql = "INSERT INTO RenlaTia_Affair (Addresser,File0,File0Name,File0Type,File0Size) VALUES(@Addresser,@File,@FileName,@FileType,@FileSize); SELECT SCOPE_IDENTITY()";
                 System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(Lib.ConnRenlaTia);
-                System.Data.SqlClient.SqlCommand set = new System.Data.SqlClient.SqlCommand(sql, conn);
+                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql, conn);
 
                 try
                 {
@@ -155,17 +155,17 @@ namespace RenlaTia.App.OA.Affair
                     {
                         conn.Open();
                     }
-                    set.CommandTimeout = 600;//配置命令执行的超时值
-                    set.Parameters.Add("@File", System.Data.SqlDbType.Image);
-                    set.Parameters["@File"].Value = tabAttach.Rows[fid]["File0"];
-                    set.Parameters.AddWithValue("@Addresser", HttpContext.Current.User.Identity.Name);
-                    set.Parameters.AddWithValue("@FileName", tabAttach.Rows[fid]["File0Name"]);
-                    set.Parameters.AddWithValue("@FileType", tabAttach.Rows[fid]["File0Type"]);
-                    set.Parameters.AddWithValue("@FileSize", tabAttach.Rows[fid]["File0Size"]);
+                    cmd.CommandTimeout = 600;//配置命令执行的超时值
+                    cmd.Parameters.Add("@File", System.Data.SqlDbType.Image);
+                    cmd.Parameters["@File"].Value = tabAttach.Rows[srcIndex]["File0"];
+                    cmd.Parameters.AddWithValue("@Addresser", HttpContext.Current.User.Identity.Name);
+                    cmd.Parameters.AddWithValue("@FileName", tabAttach.Rows[srcIndex]["File0Name"]);
+                    cmd.Parameters.AddWithValue("@FileType", tabAttach.Rows[srcIndex]["File0Type"]);
+                    cmd.Parameters.AddWithValue("@FileSize", tabAttach.Rows[srcIndex]["File0Size"]);
 
-                    id = set.ExecuteScalar().ToString();
-                    _data = "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[fid]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
-                    fid++;
+                    id = cmd.ExecuteScalar().ToString();
+                    _data = "{\"id\":\"" + id + "\",\"fid\":\"0\",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[srcIndex]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[srcIndex]["File0Size"])) + "\"}";
+                    srcIndex++;
                 }
                 catch (Exception)
                 {
@@ -173,28 +173,28 @@ namespace RenlaTia.App.OA.Affair
                 }
                 finally
                 {
-                    set.Dispose();
+                    cmd.Dispose();
                     conn.Close();
                     conn.Dispose();
                 }
             }
 
-            if (fid < tabAttach.Rows.Count && id != "")
+            if (srcIndex < tabAttach.Rows.Count && id != "")
             {
                 string where = "id = '" + SqlText(id) + "'";
                 DataRow row = Lib.GetFields("RenlaTia_Affair", "File0Name,File1Name,File2Name,File3Name,File4Name,File5Name,File6Name,File7Name,File8Name,File9Name", where);
 
                 for (int i = 0; i <= 9; i++)
                 {
-                    if (fid < tabAttach.Rows.Count && string.IsNullOrEmpty(row["File" + i + "Name"].ToString()))
+                    if (srcIndex < tabAttach.Rows.Count && string.IsNullOrEmpty(row["File" + i + "Name"].ToString()))
                     {
                         string sql2 = "UPDATE RenlaTia_Affair SET File" + i + " = @File,File" + i + "Name = @FileName,File" + i + "Type = @FileType,File" + i + "Size = @FileSize WHERE id = @Id";
                         System.Data.SqlClient.SqlConnection conn2 = new System.Data.SqlClient.SqlConnection(Lib.ConnRenlaTia);
-                        System.Data.SqlClient.SqlCommand set2 = new System.Data.SqlClient.SqlCommand(sql2, conn2);
+                        System.Data.SqlClient.SqlCommand cmd2 = new System.Data.SqlClient.SqlCommand(sql2, conn2);
 
                         try
                         {
-                            set2.CommandTimeout = 600;//配置命令执行的超时值
+                            cmd2.CommandTimeout = 600;//配置命令执行的超时值
 
                             if (conn2.State != System.Data.ConnectionState.Open)
                             {
@@ -202,25 +202,25 @@ namespace RenlaTia.App.OA.Affair
                             }
 
                             //以二进制的格式存入数据库
-                            set2.Parameters.Add("@File", System.Data.SqlDbType.Image);
-                            set2.Parameters["@File"].Value = tabAttach.Rows[fid]["File0"];
-                            set2.Parameters.AddWithValue("@FileName", tabAttach.Rows[fid]["File0Name"]);
-                            set2.Parameters.AddWithValue("@FileType", tabAttach.Rows[fid]["File0Type"]);
-                            set2.Parameters.AddWithValue("@FileSize", tabAttach.Rows[fid]["File0Size"]);
-                            set2.Parameters.AddWithValue("@Id", id);
+                            cmd2.Parameters.Add("@File", System.Data.SqlDbType.Image);
+                            cmd2.Parameters["@File"].Value = tabAttach.Rows[srcIndex]["File0"];
+                            cmd2.Parameters.AddWithValue("@FileName", tabAttach.Rows[srcIndex]["File0Name"]);
+                            cmd2.Parameters.AddWithValue("@FileType", tabAttach.Rows[srcIndex]["File0Type"]);
+                            cmd2.Parameters.AddWithValue("@FileSize", tabAttach.Rows[srcIndex]["File0Size"]);
+                            cmd2.Parameters.AddWithValue("@Id", id);
 
-                            set2.ExecuteScalar();
+                            cmd2.ExecuteScalar();
 
                             if (_data == "")
                             {
-                                _data = "{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[fid]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
+                                _data = "{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[srcIndex]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[srcIndex]["File0Size"])) + "\"}";
                             }
                             else
                             {
-                                _data += ",{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[fid]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[fid]["File0Size"])) + "\"}";
+                                _data += ",{\"id\":\"" + id + "\",\"fid\":" + i + ",\"fileName\":\"" + Web.Lib.FmtJson(tabAttach.Rows[srcIndex]["File0Name"].ToString()) + "\",\"fileSize\":\"" + Web.Lib.MaxUnit(Convert.ToInt32(tabAttach.Rows[srcIndex]["File0Size"])) + "\"}";
                             }
 
-                            fid++;
+                            srcIndex++;
                         }
                         catch (Exception)
                         {
@@ -228,7 +228,7 @@ namespace RenlaTia.App.OA.Affair
                         }
                         finally
                         {
-                            set2.Dispose();
+                            cmd2.Dispose();
                             conn2.Close();
                             conn2.Dispose();
                         }
