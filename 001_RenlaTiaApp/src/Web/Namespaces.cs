@@ -1,4 +1,4 @@
-// Namespaces that files of the first commit import and that hold nothing of their own.
+// Namespaces that the pages import and that hold nothing of their own.
 namespace Common { }
 namespace RenlaTia.BLL { }
 namespace RenlaTia.Framework { }
