@@ -92,8 +92,7 @@ namespace RenlaTia.App.Sys
             if (obj.StartsWith("新建文件"))
             {
                 string DBName = ddlDB.SelectedItem.Text;
-                DateTime nowTime = DateTime.Now;
-                obj = DBName + nowTime.ToString("yyMMddHHmm");
+                obj = DBName + DateTime.Now.ToString("yyMMddHHmm");
                 switch (OP.SelectedItem.Text)
                 {
                     case "完整备份":

@@ -26,8 +26,7 @@ namespace RenlaTia.App.OA.Files
             {
                 // The top level is one node per distinct manage group, with the folders loaded
                 // under it on expand.
-                string myTable = "RenlaTia_FileKind";
-                PopulateTreeView(TreeView1.Nodes[0], myTable);
+                PopulateTreeView(TreeView1.Nodes[0], "RenlaTia_FileKind");
 
                 // The store icon marks a folder the user may write to. The upload panel is shown
                 // only for such a folder, so the icon check doubles as the write-permission check.
@@ -152,11 +151,9 @@ namespace RenlaTia.App.OA.Files
 
         protected void SqlDataSource1_Init(object sender, EventArgs e)
         {
-            string mySql;
-            mySql = SqlDataSource1.SelectCommand;
             // Appends the read-or-write restriction and the ordering to the markup's select
             // command. It runs at Init, so it is in place before the first data binding.
-            SqlDataSource1.SelectCommand = mySql + " AND (" + Lib.MyRule("RenlaTia_FileKind.RuleRead", User.Identity.Name, 0) + " OR " + Lib.MyRule("RenlaTia_FileKind.RuleWrite", User.Identity.Name, 0) + ")  ORDER BY RenlaTia_File.SendTime DESC";
+            SqlDataSource1.SelectCommand += " AND (" + Lib.MyRule("RenlaTia_FileKind.RuleRead", User.Identity.Name, 0) + " OR " + Lib.MyRule("RenlaTia_FileKind.RuleWrite", User.Identity.Name, 0) + ")  ORDER BY RenlaTia_File.SendTime DESC";
         }
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
         {
